@@ -1,5 +1,4 @@
 using CyreLor.FARM;
-using CyreLor.WITCHERY;
 using UnityEngine;
 using UnityEngine.UI;
 

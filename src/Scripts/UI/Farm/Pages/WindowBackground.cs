@@ -1,9 +1,6 @@
 using CyreLor;
 using CyreLor.COMMON;
 using CyreLor.FARM;
-using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -192,7 +189,7 @@ namespace CyreLor.UI.FARM
 			// stood, drawn behind the cart contents.
 			plant.Rect.SetParent(cartParent, true);
 			plant.Rect.SetAsFirstSibling();
-			TweenerCore<Vector2, Vector2, VectorOptions> tween = DOTween.To(() => plant.Rect.anchoredPosition,
+			string tween = DOTween.To(() => plant.Rect.anchoredPosition,
 				(x) => plant.Rect.anchoredPosition = x,
 				new Vector2(80f, ExtensionMethods.GetRnd(100, false)), 0.3f + ExtensionMethods.GetRndF(0.3f, false));
 			tween.SetEase(Ease.OutCubic);

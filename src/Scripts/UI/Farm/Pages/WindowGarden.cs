@@ -1,6 +1,5 @@
 using CyreLor;
 using CyreLor.FARM;
-using DG.Tweening;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

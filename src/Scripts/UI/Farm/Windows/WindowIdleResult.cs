@@ -3,9 +3,6 @@ using CyreLor;
 using System;
 using UnityEngine;
 using CyreLor.COMMON;
-using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using UnityEngine.UI;
 using TMPro;
 
@@ -118,7 +115,7 @@ namespace CyreLor.UI.FARM
 				// Restarts the daily timer, so UpdateUI afterwards shows the collect state.
 				Farm.Reference.TimeDailyDouble.Update();
 				Percent = Farm.CurrentTotalReadyIncome;
-				TweenerCore<double, double, NoOptions> tween = DOTween.To(()=>Percent,
+				string tween = DOTween.To(()=>Percent,
 					(x)=> Percent = x,
 					totalCurrentIncome, 2.5f);
 				tween.SetEase(Ease.OutCubic);

@@ -1,5 +1,4 @@
 using CyreLor.FARM;
-using CyreLor.SHOP;
 using CyreLor.UI.FARM;
 using UnityEngine;
 using UnityEngine.UI;

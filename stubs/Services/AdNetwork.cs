@@ -1,0 +1,19 @@
+// Stand-in for a rewarded-video ad network SDK: no ads are shown; the result depends on FARM_NO_ADS.
+using System;
+
+namespace Services
+{
+    public static class AdNetwork
+    {
+        public static bool IsReady
+        {
+            get
+            {
+                var v = Environment.GetEnvironmentVariable("FARM_NO_ADS");
+                return !(v == "1" || string.Equals(v, "true", StringComparison.OrdinalIgnoreCase));
+            }
+        }
+
+        public static void Show(Action<bool> onComplete) => onComplete?.Invoke(IsReady);
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.EventSystems' EventTriggerType: the pointer events an EventTrigger reacts to.
+namespace UnityEngine.EventSystems
+{
+    public enum EventTriggerType
+    {
+        PointerEnter,
+        PointerExit,
+        PointerDown,
+        PointerUp,
+        PointerClick,
+    }
+}

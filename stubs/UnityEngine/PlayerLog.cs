@@ -1,0 +1,52 @@
+// Stand-in for Unity's Player.log: a buffered log file in Application.persistentDataPath.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    internal static class PlayerLog
+    {
+        static readonly object gate = new object();
+        static StreamWriter writer;
+        static string openPath;
+
+        static PlayerLog()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (_, _) => Flush();
+        }
+
+        internal static void Write(string text)
+        {
+            lock (gate)
+            {
+                try
+                {
+                    var path = Path.Combine(Application.DataPath(), "Player.log");
+                    if (writer == null || path != openPath)
+                    {
+                        writer?.Dispose();
+                        Directory.CreateDirectory(Path.GetDirectoryName(path));
+                        var stream = new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete);
+                        writer = new StreamWriter(stream);
+                        openPath = path;
+                    }
+                    writer.WriteLine(text);
+                }
+                catch (Exception)
+                {
+                    writer = null;
+                    openPath = null;
+                }
+            }
+        }
+
+        internal static void Flush()
+        {
+            lock (gate)
+            {
+                try { writer?.Flush(); }
+                catch (Exception) { }
+            }
+        }
+    }
+}

@@ -1,0 +1,111 @@
+// Stand-in for UnityEngine's Resources: text files from <app>/Resources, blank sprites and clips, and prefabs built from code.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<(Type, string), Object> placeholders = new Dictionary<(Type, string), Object>();
+        static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        static readonly Dictionary<string, Type> componentTypes = new Dictionary<string, Type>();
+        static bool referencesLoaded;
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        public static Object Load(string path, Type type)
+        {
+            if (path == null || type == null) return null;
+            if (type == typeof(TextAsset)) return LoadText(path);
+            if (type == typeof(Sprite)) return Placeholder(path, typeof(Sprite), () => new Sprite());
+            if (type == typeof(AudioClip)) return Placeholder(path, typeof(AudioClip), () => new AudioClip());
+            if (type == typeof(GameObject)) return LoadPrefab(path);
+            if (typeof(Component).IsAssignableFrom(type)) return LoadPrefab(path)?.GetComponent(type);
+            return null;
+        }
+
+        // Builds a detached asset-like object holding an Image and the given component, serialized fields blank-filled.
+        public static GameObject BuildBlank(Type componentType, string name) => BlankBuilder.Build(componentType, name);
+
+        static TextAsset LoadText(string path)
+        {
+            var basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+            foreach (var ext in new[] { ".json", ".txt", ".bytes" })
+            {
+                var file = basePath + ext;
+                if (!File.Exists(file)) continue;
+                return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+            }
+            return null;
+        }
+
+        static Object Placeholder(string path, Type type, Func<Object> make)
+        {
+            lock (placeholders)
+            {
+                var key = (type, path);
+                if (!placeholders.TryGetValue(key, out var o))
+                {
+                    o = make();
+                    o.name = path;
+                    placeholders[key] = o;
+                }
+                return o;
+            }
+        }
+
+        static GameObject LoadPrefab(string path)
+        {
+            lock (prefabs)
+            {
+                if (prefabs.TryGetValue(path, out var cached) && !cached.destroyed) return cached;
+                int slash = path.LastIndexOf('/');
+                var type = FindComponentType(slash >= 0 ? path.Substring(slash + 1) : path);
+                if (type == null) return null;
+                var prefab = BlankBuilder.Build(type, type.Name);
+                prefabs[path] = prefab;
+                return prefab;
+            }
+        }
+
+        static Type FindComponentType(string name)
+        {
+            if (componentTypes.TryGetValue(name, out var known)) return known;
+            LoadReferencedAssemblies();
+            Type engineMatch = null;
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                foreach (var t in TypesOf(asm))
+                {
+                    if (t == null || t.Name != name || t.IsAbstract || t.IsGenericTypeDefinition || !typeof(MonoBehaviour).IsAssignableFrom(t)) continue;
+                    if (asm == typeof(Object).Assembly) { engineMatch ??= t; continue; }
+                    return componentTypes[name] = t;
+                }
+            }
+            if (engineMatch != null) componentTypes[name] = engineMatch;
+            return engineMatch;
+        }
+
+        static Type[] TypesOf(Assembly asm)
+        {
+            try { return asm.GetTypes(); }
+            catch (ReflectionTypeLoadException ex) { return ex.Types; }
+            catch (Exception) { return Type.EmptyTypes; }
+        }
+
+        static void LoadReferencedAssemblies()
+        {
+            if (referencesLoaded) return;
+            referencesLoaded = true;
+            var entry = Assembly.GetEntryAssembly();
+            if (entry == null) return;
+            foreach (var name in entry.GetReferencedAssemblies())
+            {
+                try { Assembly.Load(name); }
+                catch (Exception) { }
+            }
+        }
+    }
+}

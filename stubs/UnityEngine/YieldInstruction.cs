@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine's YieldInstruction: base of things a coroutine can yield.
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+}
