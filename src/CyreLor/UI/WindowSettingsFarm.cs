@@ -42,7 +42,7 @@ namespace CyreLor.UI
 
             btnLanguage.onClick.AddListener(() =>
             {
-                StaticType.UI.Reaction(Message.RequestPage, Page.Instagram, Page.Settings);
+                StaticType.UI.Reaction(Message.RequestPage, Page.Language, Page.Settings);
             });
         }
 

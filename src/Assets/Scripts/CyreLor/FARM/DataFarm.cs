@@ -348,6 +348,7 @@ namespace CyreLor.FARM
             UpdateOpenedSlots(true);
 
             UpdatePurchaseWithPriority();
+            UpdateGemsPurchaseWithPriority();
             DataPurchases dataPurchases = Purchases;
             dataPurchases.OnChangedCollection += UpdatePurchaseWithPriority;
 

@@ -20,8 +20,8 @@ namespace CyreLor.UI.FARM
         [SerializeField] private Button btnClose = default;                     //Button for close window
 
         /// <summary>
-        /// Starts on tab 4; AfterShow sets a toggle but never changes this field, so it decides
-        /// which list builds and which parent receives items.
+        /// Starts on tab 4; AfterShow sets it to the asked tab, which decides which list builds and
+        /// which parent receives items.
         /// </summary>
         private int currentTab = 4;                                             //Curent tab shown
 
@@ -67,7 +67,7 @@ namespace CyreLor.UI.FARM
 
             // The page argument counts back from 4, so an argument of 4 selects toggle 0 and an
             // argument of 0 selects toggle 4.
-            int group = 4 - parameters.Int();
+            int group = currentTab = 4 - parameters.Int();
             toggles[group].isOn = true;
             UpdateUI();
         }
