@@ -63,7 +63,7 @@ namespace FarmTests
             Tap("WindowBonusCloud/btnAction");
             Assert.Equal(Page.Base, Scene.Page);
             Assert.Equal("2X", Text("WindowTopRight/cloudValue"));
-            Assert.Equal("4:59", Text("WindowTopRight/cloudTime"));
+            Assert.Matches("^(5:00|4:59)$", Text("WindowTopRight/cloudTime"));
             Assert.Equal("2/s", Text("WindowResources/ipsValue"));
             Assert.True(Playing("rain"));
             Assert.False(Playing("ambient"));

@@ -20,7 +20,7 @@ namespace FarmTests
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "farm-tests", Guid.NewGuid().ToString("N"));
 
-        protected Scene Scene { get; private set; }
+        protected Scene Scene { get; set; }
 
         protected FarmTest()
         {

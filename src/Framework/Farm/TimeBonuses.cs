@@ -37,19 +37,11 @@ namespace CyreLor
 
         private IEnumerator WatchEnds()
         {
-            var inForce = new HashSet<DataTimeBonus>();
             while (true)
             {
                 foreach (DataTimeBonus bonus in Items)
                 {
-                    if (bonus.Left.current > 0)
-                    {
-                        inForce.Add(bonus);
-                    }
-                    else if (inForce.Remove(bonus))
-                    {
-                        bonus.Send();
-                    }
+                    bonus.CheckEnd();
                 }
                 yield return null;
             }
@@ -59,6 +51,7 @@ namespace CyreLor
     public class DataTimeBonus : Data
     {
         private double endTime;
+        private bool inForce;
 
         public new ReferenceTimeBonus Reference => (ReferenceTimeBonus)base.Reference;
 
@@ -100,16 +93,30 @@ namespace CyreLor
                 if (paid)
                 {
                     endTime = ExtensionMethods.CurrentTime() + Reference.Settings[SettingName.Duration].current;
+                    inForce = true;
                     Send();
                 }
                 callback?.Invoke(paid);
             });
         }
 
+        /// <summary>
+        /// Tells the listeners once when the bonus has run out.
+        /// </summary>
+        internal void CheckEnd()
+        {
+            if (inForce && Left.current <= 0)
+            {
+                inForce = false;
+                Send();
+            }
+        }
+
         public override void Deserealize(Dictionary<string, object> data)
         {
             base.Deserealize(data);
             endTime = data.Extract<double>("endTime");
+            inForce = Left.current > 0;
         }
 
         public override Dictionary<string, object> Serialize()
