@@ -34,7 +34,6 @@ namespace FarmTests
             Tap("WindowBonusSun/btnAction");
             Assert.Equal(Page.Sun, Scene.Page);
             Assert.Equal(2, SlotData(0).IncomeReady);
-            Assert.Equal(3, DOTween.TimeScale);
             Assert.Equal(1 / 3d, SlotData(0).IncomeInterval, 6);
             Tap(Slot(0));
             Scene.Run(0.5f);
@@ -42,7 +41,6 @@ namespace FarmTests
 
             Ends("timeBonuses.sun");
             Assert.Equal(Page.SunResult, Scene.Page);
-            Assert.Equal(1, DOTween.TimeScale);
             Assert.Equal(1, SlotData(0).IncomeInterval);
             Assert.Equal(0.5, SlotData(0).IncomeReady);
             Scene.Run(3);

@@ -26,7 +26,7 @@ namespace UnityEngine
                     {
                         writer?.Dispose();
                         Directory.CreateDirectory(Path.GetDirectoryName(path));
-                        var stream = new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete);
+                        var stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete);
                         writer = new StreamWriter(stream);
                         openPath = path;
                     }

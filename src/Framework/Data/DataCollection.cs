@@ -92,7 +92,6 @@ namespace CyreLor
         public override void Send()
         {
             OnChangedCollection?.Invoke();
-            ExtensionsBase.Profile?.MarkChanged();
         }
     }
 }

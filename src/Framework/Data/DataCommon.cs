@@ -3,149 +3,90 @@ using System.Collections.Generic;
 namespace CyreLor
 {
     /// <summary>
+    /// One saved value of the profile.
+    /// </summary>
+    public class DataValue<T> : Data
+    {
+        public T Value { get; private set; }
+
+        public DataValue(string id, IReference reference, T value) : base(id, reference)
+        {
+            Value = value;
+        }
+
+        public DataValue(Dictionary<string, object> data) : base(data)
+        {
+        }
+
+        public override void Deserealize(Dictionary<string, object> data)
+        {
+            base.Deserealize(data);
+            Value = data.Extract<T>("value");
+        }
+
+        public override Dictionary<string, object> Serialize()
+        {
+            var data = base.Serialize();
+            data["value"] = Value;
+            return data;
+        }
+
+        public void Set(T value)
+        {
+            Value = value;
+            Send();
+        }
+    }
+
+    /// <summary>
     /// An amount the player holds: gold, gems, seeds, experience, time stamps.
     /// </summary>
-    public class DataResource : Data
+    public class DataResource : DataValue<double>
     {
-        public double Value { get; private set; }
-
-        public DataResource(string id, IReference reference) : base(id, reference)
+        public DataResource(string id, IReference reference) : base(id, reference, ((ReferenceValue)reference).Number)
         {
-            Value = ((ReferenceValue)reference).Number;
         }
 
         public DataResource(Dictionary<string, object> data) : base(data)
         {
         }
 
-        public override void Deserealize(Dictionary<string, object> data)
-        {
-            base.Deserealize(data);
-            Value = data.Extract<double>("value");
-        }
-
-        public override Dictionary<string, object> Serialize()
-        {
-            var data = base.Serialize();
-            data["value"] = Value;
-            return data;
-        }
-
         public void Increment(double value)
         {
-            Value += value;
-            Send();
-        }
-
-        public void Set(double value)
-        {
-            Value = value;
-            Send();
-        }
-
-        public override bool Reward(IPrice price, IPayer payer, long count = 1)
-        {
-            Increment(count);
-            return true;
+            Set(Value + value);
         }
     }
 
-    public class DataBool : Data
+    public class DataBool : DataValue<bool>
     {
-        public bool Value { get; private set; }
-
-        public DataBool(string id, IReference reference) : base(id, reference)
+        public DataBool(string id, IReference reference) : base(id, reference, ((ReferenceValue)reference).Flag)
         {
-            Value = ((ReferenceValue)reference).Flag;
         }
 
         public DataBool(Dictionary<string, object> data) : base(data)
         {
         }
-
-        public override void Deserealize(Dictionary<string, object> data)
-        {
-            base.Deserealize(data);
-            Value = data.Extract<bool>("value");
-        }
-
-        public override Dictionary<string, object> Serialize()
-        {
-            var data = base.Serialize();
-            data["value"] = Value;
-            return data;
-        }
-
-        public void Set(bool value)
-        {
-            Value = value;
-            Send();
-        }
     }
 
-    public class DataString : Data
+    public class DataString : DataValue<string>
     {
-        public string Value { get; private set; }
-
-        public DataString(string id, IReference reference) : base(id, reference)
+        public DataString(string id, IReference reference) : base(id, reference, ((ReferenceValue)reference).Text)
         {
-            Value = ((ReferenceValue)reference).Text;
         }
 
         public DataString(Dictionary<string, object> data) : base(data)
         {
         }
-
-        public override void Deserealize(Dictionary<string, object> data)
-        {
-            base.Deserealize(data);
-            Value = data.Extract<string>("value");
-        }
-
-        public override Dictionary<string, object> Serialize()
-        {
-            var data = base.Serialize();
-            data["value"] = Value;
-            return data;
-        }
-
-        public void Set(string value)
-        {
-            Value = value;
-            Send();
-        }
     }
 
-    public class DataLong : Data
+    public class DataLong : DataValue<long>
     {
-        public long Value { get; private set; }
-
-        public DataLong(string id, IReference reference) : base(id, reference)
+        public DataLong(string id, IReference reference) : base(id, reference, (long)((ReferenceValue)reference).Number)
         {
-            Value = (long)((ReferenceValue)reference).Number;
         }
 
         public DataLong(Dictionary<string, object> data) : base(data)
         {
-        }
-
-        public override void Deserealize(Dictionary<string, object> data)
-        {
-            base.Deserealize(data);
-            Value = data.Extract<long>("value");
-        }
-
-        public override Dictionary<string, object> Serialize()
-        {
-            var data = base.Serialize();
-            data["value"] = Value;
-            return data;
-        }
-
-        public void Set(long value)
-        {
-            Value = value;
-            Send();
         }
     }
 

@@ -18,11 +18,6 @@ namespace CyreLor
         /// </summary>
         public bool Changed { get; set; }
 
-        public void MarkChanged()
-        {
-            Changed = true;
-        }
-
         protected virtual List<DataCollection> GetCollections()
         {
             return new List<DataCollection> { resources, bools, strings, longs };
@@ -64,11 +59,15 @@ namespace CyreLor
         }
 
         /// <summary>
-        /// Tells the subscribers of the profile and of the UI, each once, that every collection is
-        /// loaded.
+        /// Marks the profile changed on every change of its collections, then tells the
+        /// subscribers of the profile and of the UI, each once, that every collection is loaded.
         /// </summary>
         protected virtual void Loaded()
         {
+            foreach (DataCollection collection in GetCollections())
+            {
+                collection.OnChangedCollection += () => Changed = true;
+            }
             List<ISubscriber> receivers = ExtensionsBase.Subscribers(StaticType.ProfileCommon);
             foreach (ISubscriber subscriber in ExtensionsBase.Subscribers(StaticType.UI))
             {

@@ -11,8 +11,8 @@ namespace CyreLor
     }
 
     /// <summary>
-    /// The fields every reference dictionary has (see DataBonusesFarm.GetBaseDict): id, type (the
-    /// class code of References.Create), order, icon, name, prefab and description.
+    /// The fields of a reference dictionary (see DataBonusesFarm.GetBaseDict) that the game reads:
+    /// id, type (the class code of References.Create), order, icon and name.
     /// </summary>
     public class ReferenceBase : IReference
     {
@@ -21,8 +21,6 @@ namespace CyreLor
         public long Order { get; private set; }
         public string Icon { get; private set; }
         public string Name { get; private set; }
-        public string Prefab { get; private set; }
-        public string Description { get; private set; }
 
         public ReferenceBase(Dictionary<string, object> data)
         {
@@ -31,8 +29,6 @@ namespace CyreLor
             Order = data.Extract<long>("order");
             Icon = data.Extract<string>("icon") ?? "";
             Name = data.Extract<string>("name") ?? "";
-            Prefab = data.Extract<string>("prefab") ?? "";
-            Description = data.Extract<string>("description") ?? "";
         }
 
         /// <summary>

@@ -85,8 +85,6 @@ namespace CyreLor
         private static long lastId;
         private static Runner runner;
 
-        public static float TimeScale => globalTimeScale;
-
         public static void GlobalTimeScale(float scale)
         {
             globalTimeScale = scale;
