@@ -8,7 +8,6 @@ namespace TMPro
     {
         public virtual string text { get; set; } = "";
 
-        public float fontSize { get; set; } = 36f;
 
         public float alpha
         {
@@ -23,7 +22,6 @@ namespace TMPro
             base.CopyStateFrom(source, cloner);
             var s = (TMP_Text)source;
             text = s.text;
-            fontSize = s.fontSize;
         }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
 
         internal override void CopyStateFrom(Component source, Cloner cloner)
@@ -14,7 +13,6 @@ namespace UnityEngine.UI
             base.CopyStateFrom(source, cloner);
             var s = (Graphic)source;
             color = s.color;
-            raycastTarget = s.raycastTarget;
         }
     }
 }

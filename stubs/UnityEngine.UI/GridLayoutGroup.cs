@@ -1,17 +1,15 @@
-// Stand-in for UnityEngine.UI's GridLayoutGroup: grid cell size and spacing (no layout is computed).
+// Stand-in for UnityEngine.UI's GridLayoutGroup: grid cell size (no layout is computed).
 namespace UnityEngine.UI
 {
     public class GridLayoutGroup : LayoutGroup
     {
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
-        public Vector2 spacing { get; set; }
 
         internal override void CopyStateFrom(Component source, Cloner cloner)
         {
             base.CopyStateFrom(source, cloner);
             var s = (GridLayoutGroup)source;
             cellSize = s.cellSize;
-            spacing = s.spacing;
         }
     }
 }

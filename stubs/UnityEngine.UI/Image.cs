@@ -6,7 +6,6 @@ namespace UnityEngine.UI
         float fill = 1f;
 
         public Sprite sprite { get; set; }
-        public bool preserveAspect { get; set; }
 
         public float fillAmount
         {
@@ -20,7 +19,6 @@ namespace UnityEngine.UI
             var s = (Image)source;
             sprite = s.sprite;
             fill = s.fill;
-            preserveAspect = s.preserveAspect;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Application: play state, data folder, device language and quitting.
+// Stand-in for UnityEngine's Application: play state, data folder and device language.
 using System;
 using System.Globalization;
 using System.IO;
@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public static class Application
     {
-        public static event Action quitting;
-
         public static bool isPlaying => true;
 
         public static string persistentDataPath
@@ -31,19 +29,5 @@ namespace UnityEngine
 
         public static SystemLanguage systemLanguage =>
             CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "ru" ? SystemLanguage.Russian : SystemLanguage.English;
-
-        public static void Quit() => Engine.Quit();
-
-        internal static void RaiseQuitting()
-        {
-            try
-            {
-                quitting?.Invoke();
-            }
-            catch (Exception ex)
-            {
-                Lifecycle.Report(ex);
-            }
-        }
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = true;
@@ -17,7 +16,6 @@ namespace UnityEngine
             var s = (AudioSource)source;
             clip = s.clip;
             loop = s.loop;
-            volume = s.volume;
         }
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Component: something attached to a GameObject.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -15,8 +13,6 @@ namespace UnityEngine
         internal override void SetName(string value) => go.name = value;
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
         // Copies engine-side state (not user fields) from a same-typed component during Instantiate.

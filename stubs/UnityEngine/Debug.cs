@@ -6,13 +6,9 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static void Log(object message) => PlayerLog.Write(Text(message));
-        public static void LogWarning(object message) => PlayerLog.Write("Warning: " + Text(message));
         public static void LogError(object message) => PlayerLog.Write("Error: " + Text(message));
 
         public static void LogFormat(string format, params object[] args) => PlayerLog.Write(Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => PlayerLog.Write("Warning: " + Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => PlayerLog.Write("Error: " + Format(format, args));
 
         static string Text(object message)
         {

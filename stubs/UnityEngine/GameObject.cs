@@ -21,12 +21,6 @@ namespace UnityEngine
             SceneRegistry.AddRoot(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            if (components == null) return;
-            foreach (var t in components) AddComponent(t);
-        }
-
         // Builds an object outside the scene (an asset: prefab part or clone under construction).
         internal GameObject(string name, AssetMarker asset)
         {
@@ -105,19 +99,6 @@ namespace UnityEngine
             foreach (var c in components)
                 if (c is T t) list.Add(t);
             return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            if (!includeInactive && !activeInHierarchy) return default;
-            foreach (var c in components)
-                if (c is T t) return t;
-            foreach (var child in rectTransform.children)
-            {
-                var found = child.go.GetComponentInChildren<T>(includeInactive);
-                if (found != null) return found;
-            }
-            return default;
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input: keys and mouse buttons, fed by the host through PressKey/SetMouseButton.
+// Stand-in for UnityEngine's Input: keys and mouse buttons, fed by the host through PressKey.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,33 +10,18 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> frameKeys = new HashSet<KeyCode>();
         static readonly bool[] held = new bool[Buttons];
         static readonly bool[] downQueued = new bool[Buttons];
-        static readonly bool[] upQueued = new bool[Buttons];
         static readonly bool[] down = new bool[Buttons];
-        static readonly bool[] up = new bool[Buttons];
 
         public static bool mousePresent => true;
 
         public static bool GetMouseButton(int button) => button >= 0 && button < Buttons && held[button];
         public static bool GetMouseButtonDown(int button) => button >= 0 && button < Buttons && down[button];
-        public static bool GetMouseButtonUp(int button) => button >= 0 && button < Buttons && up[button];
 
         public static bool GetKeyDown(KeyCode key) =>
             frameKeys.Contains(key) || (key == KeyCode.Mouse0 && down[0]) || (key == KeyCode.Mouse1 && down[1]);
 
-        public static bool GetKey(KeyCode key) =>
-            frameKeys.Contains(key) || (key == KeyCode.Mouse0 && held[0]) || (key == KeyCode.Mouse1 && held[1]);
-
-        // Host side: the key reads as pressed (down and held) during the next Engine.Step only.
+        // Host side: the key reads as down during the next Engine.Step only.
         public static void PressKey(KeyCode key) => queuedKeys.Add(key);
-
-        // Host side: holds or releases a mouse button; down/up read true during the next Engine.Step.
-        public static void SetMouseButton(int button, bool held)
-        {
-            if (button < 0 || button >= Buttons || Input.held[button] == held) return;
-            Input.held[button] = held;
-            if (held) downQueued[button] = true;
-            else upQueued[button] = true;
-        }
 
         internal static void BeginFrame()
         {
@@ -46,22 +31,21 @@ namespace UnityEngine
             for (int i = 0; i < Buttons; i++)
             {
                 down[i] = downQueued[i];
-                up[i] = upQueued[i];
-                downQueued[i] = upQueued[i] = false;
+                downQueued[i] = false;
             }
         }
 
         internal static void EndFrame()
         {
             frameKeys.Clear();
-            for (int i = 0; i < Buttons; i++) down[i] = up[i] = false;
+            for (int i = 0; i < Buttons; i++) down[i] = false;
         }
 
         internal static void Reset()
         {
             queuedKeys.Clear();
             EndFrame();
-            for (int i = 0; i < Buttons; i++) held[i] = downQueued[i] = upQueued[i] = false;
+            for (int i = 0; i < Buttons; i++) held[i] = downQueued[i] = false;
         }
     }
 }

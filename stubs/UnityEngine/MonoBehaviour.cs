@@ -28,12 +28,5 @@ namespace UnityEngine
             }
             return CoroutineScheduler.Start(this, routine);
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this) CoroutineScheduler.Stop(routine);
-        }
-
-        public void StopAllCoroutines() => CoroutineScheduler.StopAll(this);
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Object: identity, names, deferred Destroy, Instantiate and "fake null".
-using System;
-
 namespace UnityEngine
 {
     public class Object
@@ -35,8 +33,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Lifecycle.RequestDestroy(obj);
 
         public static void DontDestroyOnLoad(Object o) { }
-
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent);
 

@@ -1,16 +1,8 @@
-// Stand-in for UnityEngine's Rect: a position and size.
+// Stand-in for UnityEngine's Rect: a rectangle's width.
 namespace UnityEngine
 {
     public struct Rect
     {
-        public float x;
-        public float y;
         public float width;
-        public float height;
-
-        public Rect(float x, float y, float width, float height)
-        {
-            this.x = x; this.y = y; this.width = width; this.height = height;
-        }
     }
 }

@@ -26,9 +26,6 @@ namespace UnityEngine
             return null;
         }
 
-        // Builds a detached asset-like object holding an Image and the given component, serialized fields blank-filled.
-        public static GameObject BuildBlank(Type componentType, string name) => BlankBuilder.Build(componentType, name);
-
         static TextAsset LoadText(string path)
         {
             var basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);

@@ -18,14 +18,6 @@ namespace UnityEngine
 
         internal static void RemoveRoot(GameObject go) => roots.Remove(go);
 
-        internal static List<Transform> RootTransforms(GameObject go)
-        {
-            if (!go.inScene) return null;
-            var list = new List<Transform>(roots.Count);
-            foreach (var r in roots) list.Add(r.transform);
-            return list;
-        }
-
         internal static void MoveRoot(GameObject go, int index)
         {
             if (!roots.Remove(go)) return;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's TextAsset: text or bytes read from a Resources file.
+// Stand-in for UnityEngine's TextAsset: text read from a Resources file.
 using System.Text;
 
 namespace UnityEngine
@@ -6,10 +6,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-
-        public TextAsset() : this("") { }
-
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? "")) { }
 
         internal TextAsset(byte[] bytes) { data = bytes ?? new byte[0]; }
 
@@ -22,9 +18,5 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(data, skip, data.Length - skip);
             }
         }
-
-        public byte[] bytes => (byte[])data.Clone();
-
-        public override string ToString() => text;
     }
 }

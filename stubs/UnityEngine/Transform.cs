@@ -22,8 +22,6 @@ namespace UnityEngine
             set => SetParent(value, true);
         }
 
-        public void SetParent(Transform parent) => SetParent(parent, true);
-
         public void SetParent(Transform parent, bool worldPositionStays)
         {
             if (ReferenceEquals(parent, parentT)) return;
@@ -54,29 +52,6 @@ namespace UnityEngine
         public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
-
-        public Transform Find(string name)
-        {
-            if (name == null) return null;
-            Transform current = this;
-            foreach (var part in name.Split('/'))
-            {
-                Transform next = null;
-                foreach (var c in current.children)
-                    if (c.go.name == part) { next = c; break; }
-                if (next is null) return null;
-                current = next;
-            }
-            return current;
-        }
-
-        List<Transform> Siblings() => parentT is not null ? parentT.children : SceneRegistry.RootTransforms(go);
-
-        public int GetSiblingIndex()
-        {
-            var list = Siblings();
-            return list != null ? list.IndexOf(this) : 0;
-        }
 
         public void SetSiblingIndex(int index)
         {

@@ -1,11 +1,10 @@
-// Stand-in for UnityEngine.EventSystems' PointerEventData: which button and where a pointer event happened.
+// Stand-in for UnityEngine.EventSystems' PointerEventData: which button a pointer event came from.
 namespace UnityEngine.EventSystems
 {
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
+        public enum InputButton { Left }
 
         public InputButton button { get; set; } = InputButton.Left;
-        public Vector2 position { get; set; }
     }
 }

@@ -14,10 +14,6 @@ namespace UnityEngine.Events
             if (call != null) listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call) => listeners.RemoveAll(l => l == call);
-
-        public void RemoveAllListeners() => listeners.Clear();
-
         public void Invoke(T0 arg0)
         {
             foreach (var l in listeners.ToArray()) l(arg0);

@@ -1,7 +1,0 @@
-// Stand-in for UnityEngine.UI's VerticalLayoutGroup (no layout is computed).
-namespace UnityEngine.UI
-{
-    public class VerticalLayoutGroup : LayoutGroup
-    {
-    }
-}
