@@ -87,6 +87,7 @@ namespace CyreLor
 
         public static void GlobalTimeScale(float scale)
         {
+            EnsureRunner();
             globalTimeScale = scale;
         }
 
