@@ -121,37 +121,36 @@ namespace CyreLor
             return data;
         }
 
-        /// <summary>
-        /// On load, the time since the last save fills the silo at the farm's income per second.
-        /// </summary>
         public void Reaction(Message message, params object[] parameters)
         {
-            if (message != Message.ProfileLoaded)
+            if (message == Message.ProfileLoaded)
             {
-                return;
+                StaticType.Coroutines.Instance<ICoroutines>()?.StartStaticCoroutine(this, Fill());
             }
+        }
+
+        /// <summary>
+        /// Once the farm has taken the whole profile, the time since the last save fills the silo
+        /// at the farm's income per second; the views are told once, after they are up, that there
+        /// is something to collect.
+        /// </summary>
+        private IEnumerator Fill()
+        {
+            yield return null;
             if (SiloReceived && savedAt > 0)
             {
                 double perSecond = ReferenceType.Slots.GetDatas<DataSlotsFarm>().EarningPerSecond;
                 double capacity = perSecond * CurrentSilo.Reference.Period * 60;
                 IdleProfit = Math.Min(capacity, IdleProfit + perSecond * Math.Max(0, ExtensionMethods.CurrentTime() - savedAt));
             }
-            StaticType.Coroutines.Instance<ICoroutines>()?.StartStaticCoroutine(this, ShowIdle());
-        }
-
-        /// <summary>
-        /// Tells the views once that there is something to collect, after they are up.
-        /// </summary>
-        private IEnumerator ShowIdle()
-        {
             while (true)
             {
-                yield return null;
                 if (IdleProfit > 0 && !idleShown)
                 {
                     idleShown = true;
                     OnIdle?.Invoke();
                 }
+                yield return null;
             }
         }
 
