@@ -20,8 +20,6 @@ namespace FarmTests
             Scene.Run(0.1f);
         }
 
-        private bool Playing(string sound) => Scene.Root.GetComponentsInChildren<AudioSource>().Any(x => x.isPlaying && x.clip.name == "Sounds/" + sound);
-
         [Fact]
         public void TheSunDoublesReadyIncomeAndSpeedsTheFarmForItsPeriod()
         {
@@ -53,7 +51,7 @@ namespace FarmTests
             Plant(0);
             SlotData(0).SetAutomation(true);
             Assert.Equal("1/s", Text("WindowResources/ipsValue"));
-            Assert.True(Playing("ambient"));
+            Assert.Equal(1, Playing("ambient"));
             Tap("WindowTopRight/btnCloud");
             Assert.Equal(Page.BonusCloud, Scene.Page);
             Assert.Equal("Rain", Text("WindowBonusCloud/title"));
@@ -63,8 +61,8 @@ namespace FarmTests
             Assert.Equal("2X", Text("WindowTopRight/cloudValue"));
             Assert.Matches("^(5:00|4:59)$", Text("WindowTopRight/cloudTime"));
             Assert.Equal("2/s", Text("WindowResources/ipsValue"));
-            Assert.True(Playing("rain"));
-            Assert.False(Playing("ambient"));
+            Assert.Equal(1, Playing("rain"));
+            Assert.Equal(0, Playing("ambient"));
 
             Tap("WindowTopRight/btnCloud");
             Assert.Equal("It is raining", Text("WindowBonusCloud/title"));
@@ -73,8 +71,8 @@ namespace FarmTests
             Assert.Equal("The rain is ending", Text("WindowBonusCloud/title"));
             Ends("timeBonuses.rain");
             Assert.Equal("1/s", Text("WindowResources/ipsValue"));
-            Assert.True(Playing("ambient"));
-            Assert.False(Playing("rain"));
+            Assert.Equal(1, Playing("ambient"));
+            Assert.Equal(0, Playing("rain"));
         }
 
         [Fact]

@@ -89,6 +89,11 @@ namespace FarmTests
 
         protected static DataFarm Farm => ReferenceType.Farm.GetDatas<DataFarm>();
 
+        /// <summary>
+        /// How many sources play the sound.
+        /// </summary>
+        protected int Playing(string sound) => Scene.Root.GetComponentsInChildren<AudioSource>().Count(x => x.isPlaying && x.clip.name == "Sounds/" + sound);
+
         protected string Text(string path) => Scene.Find(path).GetComponent<TMPro.TMP_Text>().text;
 
         protected void Tap(string path)

@@ -11,8 +11,6 @@ namespace FarmTests
     {
         private static string Daily(int index) => $"WindowDaily/itemsParent/ItemDaily(Clone)[{index}]";
 
-        private bool Playing(string sound) => Scene.Root.GetComponentsInChildren<AudioSource>().Any(x => x.isPlaying && x.clip.name == "Sounds/" + sound);
-
         [Fact]
         public void TheDailyRewardIsClaimedOnceItsTimerHasRunOut()
         {
@@ -32,10 +30,10 @@ namespace FarmTests
 
             Tap("WindowDaily/btnClose");
             Scene.Run(1);
-            Assert.False(Playing("notification"));
+            Assert.Equal(0, Playing("notification"));
             Resource("resources.time.daily").Increment(-86400);
             Scene.Run(0.6f);
-            Assert.True(Playing("notification"));
+            Assert.Equal(1, Playing("notification"));
             Assert.Equal("Claim", Text("WindowDaily/textButton"));
         }
 
@@ -48,7 +46,7 @@ namespace FarmTests
             Assert.Equal("Level 2", Text("WindowPopups/textLevelUp"));
             Assert.Equal("+10", Text("WindowPopups/valueLevelUp"));
             Assert.Equal(60, Resource("resources.gems").Value);
-            Assert.True(Playing("levelUp"));
+            Assert.Equal(1, Playing("levelUp"));
         }
 
         [Fact]

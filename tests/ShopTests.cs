@@ -93,12 +93,11 @@ namespace FarmTests
         {
             Plant(0);
             Scene.Run(1);
-            Assert.Empty(Playing("notification"));
+            Assert.Equal(0, Playing("notification"));
             Resource("resources.gold").Increment(1000);
             Scene.Run(0.6f);
-            Assert.Single(Playing("notification"));
+            Assert.Equal(1, Playing("notification"));
         }
 
-        private AudioSource[] Playing(string sound) => Scene.Root.GetComponentsInChildren<AudioSource>().Where(x => x.isPlaying && x.clip.name == "Sounds/" + sound).ToArray();
     }
 }
