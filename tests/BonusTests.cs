@@ -46,6 +46,21 @@ namespace FarmTests
         }
 
         [Fact]
+        public void ASunTakenBeforeARestartStillEnds()
+        {
+            Plant(0);
+            Scene.Run(1.1f);
+            Tap("WindowSun/btnSun");
+            Tap("WindowBonusSun/btnAction");
+            Restart();
+            double ready = SlotData(0).IncomeReady;
+
+            Ends("timeBonuses.sun");
+            Assert.Equal(Page.SunResult, Scene.Page);
+            Assert.Equal(ready / 2, SlotData(0).IncomeReady);
+        }
+
+        [Fact]
         public void TheRainDoublesTheIncomeWhileItLasts()
         {
             Plant(0);
@@ -58,8 +73,8 @@ namespace FarmTests
 
             Tap("WindowBonusCloud/btnAction");
             Assert.Equal(Page.Base, Scene.Page);
-            Assert.Equal("2X", Text("WindowTopRight/cloudValue"));
-            Assert.Matches("^(5:00|4:59)$", Text("WindowTopRight/cloudTime"));
+            Assert.Equal("2X", Text("WindowTopRight/cloudTimeIcon/cloudValue"));
+            Assert.Matches("^(5:00|4:59)$", Text("WindowTopRight/cloudTimeIcon/cloudTime"));
             Assert.Equal("2/s", Text("WindowResources/ipsValue"));
             Assert.Equal(1, Playing("rain"));
             Assert.Equal(0, Playing("ambient"));
@@ -70,6 +85,8 @@ namespace FarmTests
             Scene.Run(0.1f);
             Assert.Equal("The rain is ending", Text("WindowBonusCloud/title"));
             Ends("timeBonuses.rain");
+            Assert.False(Scene.Find("WindowTopRight/cloudTimeIcon/cloudValue").activeInHierarchy);
+            Assert.False(Scene.Find("WindowTopRight/cloudTimeIcon/cloudTime").activeInHierarchy);
             Assert.Equal("1/s", Text("WindowResources/ipsValue"));
             Assert.Equal(1, Playing("ambient"));
             Assert.Equal(0, Playing("rain"));

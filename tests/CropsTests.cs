@@ -39,12 +39,18 @@ namespace FarmTests
             long before = ReferenceType.Plants.GetDatas<DataPlants>().Items.Sum(x => Parts((DataPlant)x));
 
             Tap(Offer(0) + "/button");
-            Assert.Equal(700, Resource("resources.gold").Value);
-            Assert.True(Scene.Find("WindowCrops/unlockGO").activeSelf);
-            Assert.NotNull(Scene.Find("WindowCrops/unlockGOButton/ItemPickPlant(Clone)"));
+            Assert.Equal(900, Resource("resources.gold").Value);
+            Assert.True(Scene.Find("WindowCrops/unlockGO/unlockGOButton/ItemPickPlant(Clone)").activeInHierarchy);
             Scene.Run(0.3f);
             Assert.Equal(before + 1, ReferenceType.Plants.GetDatas<DataPlants>().Items.Sum(x => Parts((DataPlant)x)));
             Assert.Equal("300", Text(Offer(0) + "/price"));
+
+            Tap("WindowCrops/unlockGO/unlockGOButton");
+            Assert.False(Scene.Find("WindowCrops/unlockGO/unlockGOButton/ItemPickPlant(Clone)").activeInHierarchy);
+            Tap(Offer(0) + "/button");
+            Assert.Equal(600, Resource("resources.gold").Value);
+            Assert.Equal("900", Text(Offer(0) + "/price"));
+            Assert.False(Scene.Find(Offer(0) + "/button").GetComponent<UnityEngine.UI.Button>().interactable);
         }
 
         [Fact]

@@ -103,10 +103,16 @@ namespace FarmTests
         }
 
         /// <summary>
-        /// Plants the slot with the first plant of its picker.
+        /// Plants the slot with the first plant of its picker, a part of which a loot box opens
+        /// first where it is locked.
         /// </summary>
         protected void Plant(int slot)
         {
+            DataPlant plant = ReferenceType.Plants.GetDatas<DataPlants>().Items.Cast<DataPlant>().First(x => x.Reference.Group == SlotData(slot).Reference.Group);
+            if (!plant.Unlocked)
+            {
+                plant.UpgradeAt(0);
+            }
             Tap(Slot(slot));
             Tap("WindowPickPlant/itemsParent/ItemPickPlant(Clone)[0]/button");
         }

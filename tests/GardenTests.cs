@@ -14,15 +14,19 @@ namespace FarmTests
             int shopBefore = ReferenceType.PermatentBonuses.GetDatas<DataBonusesFarm>().ShopList.Count;
             double gold = Resource("resources.gold").Value;
 
+            ReferenceType.Plants.GetData<DataPlant>("plant.cabbage").UpgradeAt(0);
+
             Tap(Slot(1));
             Assert.Equal(Page.PickPlant, Scene.Page);
             Assert.True(Scene.Find("WindowPickPlant/itemsParent").transform.childCount >= 6);
             Assert.Contains("Pick a plant", Text("WindowPickPlant/title"));
             Assert.Contains("common", Text("WindowPickPlant/title"));
 
-            Tap("WindowPickPlant/itemsParent/ItemPickPlant(Clone)[0]/button");
+            Assert.False(Scene.Tap("WindowPickPlant/itemsParent/ItemPickPlant(Clone)[0]/button"));
+            Assert.DoesNotContain("ItemPickPlant(Clone)[0]/button", Scene.Screen());
+            Tap("WindowPickPlant/itemsParent/ItemPickPlant(Clone)[1]/button");
             Assert.Equal(Page.Base, Scene.Page);
-            Assert.Equal("plant.carrot", SlotData(1).PlantId);
+            Assert.Equal("plant.cabbage", SlotData(1).PlantId);
             Assert.Equal(1, SlotData(1).SeedsCount);
             Assert.Equal(gold - 60, Resource("resources.gold").Value);
             Assert.True(ReferenceType.PermatentBonuses.GetDatas<DataBonusesFarm>().ShopList.Count > shopBefore);

@@ -88,7 +88,7 @@ namespace FarmTests
             Assert.Equal("plant.carrot", SlotData(1).PlantId);
             Assert.Equal(1, SlotData(1).SeedsCount);
             Assert.Equal(1, ReferenceType.PermatentBonuses.GetData<DataBonusFarm>("pBonus.seeds.percent").Grade);
-            Assert.Equal(4, ReferenceType.Plants.GetData<DataPlant>("plant.carrot").UnlockState);
+            Assert.Equal(5, ReferenceType.Plants.GetData<DataPlant>("plant.carrot").UnlockState);
             Assert.Equal(SlotState.Normal, SlotData(1).State);
             Assert.NotNull(Scene.Find(Slot(1) + "/plantsParent/PlantPair_0"));
         }

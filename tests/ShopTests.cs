@@ -25,6 +25,17 @@ namespace FarmTests
             Assert.Equal("resources.seeds", Offer(4, 1).ResourceID);
             Assert.Equal("resources.gems", Offer(4, 2).ResourceID);
             Assert.True(Offer(4, 3).IsPurchase);
+
+            foreach (int tab in new[] { 1, 2, 3, 0, 4 })
+            {
+                Tap("WindowShopFarm/toggle" + tab);
+                Assert.Equal(Enumerable.Range(0, 5).Select(i => i == tab), Enumerable.Range(0, 5).Select(i => Scene.Find("WindowShopFarm/tab" + i).activeSelf));
+                Assert.NotEqual(0, Scene.Find("WindowShopFarm/tab" + tab).transform.childCount);
+            }
+            Assert.All(Enumerable.Range(0, 5), i => Assert.Equal("resources.gold", Offer(1, i).ResourceID));
+            Assert.All(Enumerable.Range(0, 5), i => Assert.Equal("resources.seeds", Offer(2, i).ResourceID));
+            Assert.NotEqual("", Text(Item(2, 0) + "/price"));
+            Assert.True(Offer(3, 0).IsPurchase);
         }
 
         [Fact]

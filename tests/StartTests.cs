@@ -1,4 +1,6 @@
-using System.Collections.Generic;
+using System;
+using System.IO;
+using System.Linq;
 using CyreLor;
 using CyreLor.FARM;
 using CyreLor.UI;
@@ -15,32 +17,28 @@ namespace FarmTests
         public void TheLoadingScreenCountsUpToTheBaseLayer()
         {
             Engine.Quit();
-            Scene = FarmHost.Scene.Start();
-            var shown = new List<string>();
-            while (!Scene.Loaded)
+            var output = new StringWriter();
+            Console.SetIn(new StringReader("screen\n"));
+            Console.SetOut(output);
+            try
             {
-                string text = Text("WindowLoadingScreen/percentText");
-                if (shown.Count == 0 || shown[shown.Count - 1] != text)
-                {
-                    shown.Add(text);
-                }
-                Engine.Step(FarmHost.Scene.FrameTime);
+                Program.Main();
             }
-            Assert.Equal(new[] { "", "Loading 0%", "Loading 30%", "Loading 50%", "Loading 100%" }, shown);
+            finally
+            {
+                Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+            }
+            string[] lines = output.ToString().Split('\n').Select(x => x.Trim()).ToArray();
 
-            Scene.Run(0.5f);
-            Assert.Equal(Page.Base, Scene.Page);
-            for (int i = 0; i < 9; i++)
-            {
-                Assert.True(Scene.Find(Slot(i) + "/emptyGO/startPriceLabel").activeInHierarchy);
-            }
-            Assert.Equal("60", Text(Slot(1) + "/emptyGO/startPriceLabel"));
-            Assert.Equal("100", Text("WindowResources/goldValue"));
-            Assert.Equal("50", Text("WindowResources/gemsValue"));
-            Assert.Equal("0", Text("WindowResources/seedsValue"));
-            Assert.Equal("0/s", Text("WindowResources/ipsValue"));
-            Assert.Equal("1", Text("WindowResources/levelValue"));
-            Assert.Equal("1/12", Text("WindowResources/plantsValue"));
+            Assert.Equal(new[] { "Loading 0%", "Loading 30%", "Loading 50%", "Loading 100%", "page: Base" }, lines.Take(5));
+            Assert.Equal(9, lines.Count(x => x.Contains("/emptyGO/startPriceLabel: ")));
+            Assert.Contains("slotsParent/ItemSlot(Clone)[1]/emptyGO/startPriceLabel: 60", lines);
+            Assert.Contains("goldValue: 100", lines);
+            Assert.Contains("gemsValue: 50", lines);
+            Assert.Contains("seedsValue: 0", lines);
+            Assert.Contains("ipsValue: 0/s", lines);
+            Assert.Contains("levelValue: 1", lines);
+            Assert.Contains("plantsValue: 1/12", lines);
         }
 
         [Fact]

@@ -41,9 +41,16 @@ namespace FarmHost
                 Thread.Sleep(Math.Max(0, (int)((last + Scene.FrameTime - clock.Elapsed.TotalSeconds) * 1000)));
             }
 
+            // The loading screen's caption is printed each time it changes, as a screen shows it.
+            string caption = "";
             while (!scene.Loaded)
             {
                 Frame();
+                string shown = scene.Find("WindowLoadingScreen/percentText").GetComponent<TMPro.TMP_Text>().text;
+                if (shown != caption)
+                {
+                    Console.WriteLine(caption = shown);
+                }
             }
             busyUntil = clock.Elapsed.TotalSeconds + 0.5;
             while (true)

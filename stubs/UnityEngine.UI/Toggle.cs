@@ -1,12 +1,19 @@
 // Stand-in for UnityEngine.UI's Toggle: an on/off switch, optionally in a ToggleGroup.
+using System;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public class Toggle : Selectable, IPointerClickHandler
     {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
         bool on;
         ToggleGroup toggleGroup;
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn
         {
@@ -16,6 +23,7 @@ namespace UnityEngine.UI
                 if (on == value) return;
                 on = value;
                 if (on && toggleGroup is not null) toggleGroup.NotifyToggleOn(this);
+                onValueChanged.Invoke(on);
             }
         }
 

@@ -416,12 +416,13 @@ namespace CyreLor.UI.FARM
                             ExtensionsBase.GetData<DataLootBoxFarm>(ReferenceType.LootBox, "lootBox.common").Buy(Payer, false, null);
                             break;
                         case "actions.lootBox.single":
-                            // Order matters: the purchase count is updated first, then the
-                            // action's price is set to the current box price before paying, so the
-                            // charge matches the price now in effect.
-                            LBoxes.OneBought(false);
-                            data.Action.Reference.Price.Amount = LBoxes.CurrentPrice;
+                            // Order matters: the box is paid at the price it shows, then the
+                            // purchase count is updated and the action repriced before the box
+                            // opens, so the offer then shows the next price. The action is found
+                            // by id, as the reward has already turned this card into the free box.
                             data.Buy(Payer, true);
+                            LBoxes.OneBought(false);
+                            ExtensionsBase.GetData<DataAction>(ReferenceType.Actions, "actions.lootBox.single").Reference.Price.Amount = LBoxes.CurrentPrice;
                             ExtensionsBase.GetData<DataLootBoxFarm>(ReferenceType.LootBox, "lootBox.common").Buy(Payer, false, null);
                             break;
                         case "actions.lootBox.common":

@@ -34,6 +34,8 @@ namespace CyreLor.UI {
 
             bonusSun = GetData<DataTimeBonus>(ReferenceType.TimeBonuses, "timeBonuses.sun");
             bonusSun.OnChangedItem += UpdateSunBonus;
+            // Called once directly so a sun still in force after a restart is seen to end.
+            UpdateSunBonus();
         }
         #endregion
 
