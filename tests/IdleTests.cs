@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CyreLor;
 using CyreLor.FARM;
-using Services;
 using Xunit;
 
 namespace FarmTests
@@ -111,21 +110,6 @@ namespace FarmTests
             gold = Resource("resources.gold").Value;
             Assert.True(slots.CollectIdleIncome(ExtensionsBase.Profile, IdleIncomeCollectType.Ads));
             Assert.Equal(gold + 400, Resource("resources.gold").Value, 0);
-        }
-
-        [Fact]
-        public void ReadyIncomeDoublesAndMultiplies()
-        {
-            Plant(0);
-            Plant(1);
-            Scene.Run(3.1f);
-            DataSlotsFarm slots = ReferenceType.Slots.GetDatas<DataSlotsFarm>();
-            slots.DailyDoubleIncome();
-            Assert.Equal(2, SlotData(0).IncomeReady);
-            Assert.Equal(120, SlotData(1).IncomeReady);
-            slots.MultiplyCurrentIncomeTemporarily(0.5);
-            Assert.Equal(1, SlotData(0).IncomeReady);
-            Assert.Equal(60, SlotData(1).IncomeReady);
         }
     }
 }

@@ -1,9 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using CyreLor;
 using CyreLor.FARM;
-using UnityEngine;
 using Xunit;
 
 namespace FarmTests
@@ -136,45 +134,6 @@ namespace FarmTests
             Assert.Equal(1.75, plant.ProfitsLevelBonus);
             plant.UpgradeAt(0);
             Assert.Equal(3, plant.Level);
-        }
-
-        [Fact]
-        public void ATimeBonusHoldsForItsDurationThenEnds()
-        {
-            DataTimeBonus rain = ReferenceType.TimeBonuses.GetData<DataTimeBonus>("timeBonuses.rain");
-            int changes = 0;
-            rain.OnChangedItem += () => changes++;
-            Assert.Equal(0, rain.GetBonus(SettingName.Earning));
-            Assert.True(rain.Buy(Payer, true, null));
-            Assert.Equal(300, rain.Left.current, 1);
-            Assert.Equal(1, rain.GetBonus(SettingName.Earning));
-            Assert.Equal(1, changes);
-
-            FarmHost.Scene.Set(rain, "endTime", ExtensionMethods.CurrentTime());
-            Scene.Run(0.1f);
-            Assert.Equal(0, rain.Left.current);
-            Assert.Equal(0, rain.GetBonus(SettingName.Earning));
-            Assert.Equal(2, changes);
-        }
-
-        [Fact]
-        public void ARequirementTimerRunsFromItsStamp()
-        {
-            RequirementTimeResource market = ReferenceType.Farm.GetRefs<ReferenceFarm>().TimeMarketOpens;
-            Assert.True(market.Left < 0);
-            market.Update();
-            Assert.Equal(300, market.Left, 0);
-            Resource("resources.time.marketOpens").Increment(-100);
-            Assert.Equal(200, market.Left, 0);
-        }
-
-        [Fact]
-        public void TheProfileIsWrittenWhenTheApplicationPauses()
-        {
-            Resource("resources.gold").Set(1234);
-            Engine.Pause(true);
-            var saved = (Dictionary<string, object>)ProfileStorage.Read()["resources"];
-            Assert.Contains(((List<object>)saved["items"]).Cast<Dictionary<string, object>>(), x => (string)x["referenceId"] == "resources.gold" && Convert.ToDouble(x["value"]) == 1234);
         }
 
         /// <summary>

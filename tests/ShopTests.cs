@@ -2,7 +2,6 @@ using System.Linq;
 using CyreLor;
 using CyreLor.FARM;
 using CyreLor.UI.FARM;
-using Services;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

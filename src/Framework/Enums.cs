@@ -92,7 +92,6 @@ namespace CyreLor
         AdsError,
         Tutorial,
         Tasks,
-        Instagram,
         RateUs,
         EditUserName,
         PrivatePolicy

@@ -5,14 +5,7 @@ namespace Services
 {
     public static class AdNetwork
     {
-        public static bool IsReady
-        {
-            get
-            {
-                var v = Environment.GetEnvironmentVariable("FARM_NO_ADS");
-                return !(v == "1" || string.Equals(v, "true", StringComparison.OrdinalIgnoreCase));
-            }
-        }
+        public static bool IsReady => Environment.GetEnvironmentVariable("FARM_NO_ADS") != "1";
 
         public static void Show(Action<bool> onComplete) => onComplete?.Invoke(IsReady);
     }

@@ -12,19 +12,16 @@ namespace Services
         // Only a test's own code sets this; the program and host never do.
         public static bool AnswerPaid = false;
 
-        public static void Initialize(IDictionary<string, decimal> prices, string currencySymbol = "$")
+        public static void Initialize(IDictionary<string, decimal> prices)
         {
-            if (prices == null) return;
             foreach (var p in prices)
-                if (p.Key != null)
-                    Store.prices[p.Key] = (currencySymbol ?? "") + p.Value.ToString("0.00", CultureInfo.InvariantCulture);
+                Store.prices[p.Key] = "$" + p.Value.ToString("0.00", CultureInfo.InvariantCulture);
         }
 
-        public static string GetPriceString(string productId) =>
-            productId != null && prices.TryGetValue(productId, out var s) ? s : "";
+        public static string GetPriceString(string productId) => prices.TryGetValue(productId, out var s) ? s : "";
 
-        public static void Purchase(string productId, Action<bool> onResult) => onResult?.Invoke(AnswerPaid);
+        public static void Purchase(string productId, Action<bool> onResult) => onResult(AnswerPaid);
 
-        public static void Restore(Action<IList<string>> onRestored) => onRestored?.Invoke(new List<string>());
+        public static void Restore(Action<IList<string>> onRestored) => onRestored(new List<string>());
     }
 }

@@ -20,7 +20,6 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
             if (!IsInteractable()) return;
             clicked.Invoke();
         }

@@ -35,9 +35,8 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
             if (!IsInteractable()) return;
-            if (toggleGroup is not null && !toggleGroup.allowSwitchOff) isOn = true;
+            if (toggleGroup is not null) isOn = true;
             else isOn = !isOn;
         }
 

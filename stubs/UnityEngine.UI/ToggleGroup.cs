@@ -8,8 +8,6 @@ namespace UnityEngine.UI
     {
         readonly List<Toggle> toggles = new List<Toggle>();
 
-        public bool allowSwitchOff { get; set; }
-
         public void RegisterToggle(Toggle toggle)
         {
             if (toggle is not null && !toggles.Contains(toggle)) toggles.Add(toggle);
@@ -21,12 +19,6 @@ namespace UnityEngine.UI
         {
             foreach (var t in toggles.ToArray())
                 if (!ReferenceEquals(t, toggle) && t != null && t.isOn) t.isOn = false;
-        }
-
-        internal override void CopyStateFrom(Component source, Cloner cloner)
-        {
-            base.CopyStateFrom(source, cloner);
-            allowSwitchOff = ((ToggleGroup)source).allowSwitchOff;
         }
     }
 }

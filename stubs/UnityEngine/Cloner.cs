@@ -17,15 +17,10 @@ namespace UnityEngine
             if (original is null || original.destroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject go) return new Cloner().CloneTree(go, parent);
-            if (original is Component c)
-            {
-                var cloner = new Cloner();
-                cloner.CloneTree(c.go, parent);
-                return (Object)cloner.map[c];
-            }
-            var copy = original.ShallowCopy();
-            copy.name = original.name + "(Clone)";
-            return copy;
+            var c = (Component)original;
+            var cloner = new Cloner();
+            cloner.CloneTree(c.go, parent);
+            return (Object)cloner.map[c];
         }
 
         GameObject CloneTree(GameObject source, Transform parent)

@@ -10,24 +10,9 @@ namespace UnityEngine
 
         public static void LogFormat(string format, params object[] args) => PlayerLog.Write(Format(format, args));
 
-        static string Text(object message)
-        {
-            try { return message?.ToString() ?? "Null"; }
-            catch (Exception ex) { return "(ToString failed: " + ex.Message + ")"; }
-        }
+        static string Text(object message) => message?.ToString() ?? "Null";
 
-        static string Format(string format, object[] args)
-        {
-            try
-            {
-                return string.Format(CultureInfo.InvariantCulture, format ?? "", args ?? Array.Empty<object>());
-            }
-            catch (Exception)
-            {
-                var parts = new string[args?.Length ?? 0];
-                for (int i = 0; i < parts.Length; i++) parts[i] = Text(args[i]);
-                return (format ?? "") + " [" + string.Join(", ", parts) + "]";
-            }
-        }
+        static string Format(string format, object[] args) =>
+            string.Format(CultureInfo.InvariantCulture, format ?? "", args ?? Array.Empty<object>());
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the host's hooks to run frames, quit, pause and reset.
+// Stand-in for the Unity player loop: the host's hooks to run frames, quit and reset.
 using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
@@ -29,15 +29,13 @@ namespace UnityEngine
         {
             try
             {
-                Lifecycle.Broadcast(m => m.OnApplicationQuit, null);
+                Lifecycle.Broadcast(m => m.OnApplicationQuit);
             }
             finally
             {
                 PlayerLog.Flush();
             }
         }
-
-        public static void Pause(bool paused) => Lifecycle.Broadcast(m => m.OnApplicationPause, new object[] { paused });
 
         public static void Reset()
         {

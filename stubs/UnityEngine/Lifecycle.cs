@@ -91,13 +91,13 @@ namespace UnityEngine
             }
         }
 
-        internal static void Call(MonoBehaviour mb, MethodInfo method, object[] args = null)
+        internal static void Call(MonoBehaviour mb, MethodInfo method)
         {
             if (method == null) return;
             object result;
             try
             {
-                result = method.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
+                result = method.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, null, null);
             }
             catch (Exception ex)
             {
@@ -220,12 +220,12 @@ namespace UnityEngine
             return first;
         }
 
-        internal static void Broadcast(Func<Messages, MethodInfo> pick, object[] args)
+        internal static void Broadcast(Func<Messages, MethodInfo> pick)
         {
             foreach (var mb in SceneRegistry.behaviours.ToArray())
             {
                 if (mb.destroyed) continue;
-                Call(mb, pick(Msgs(mb)), args);
+                Call(mb, pick(Msgs(mb)));
             }
         }
     }

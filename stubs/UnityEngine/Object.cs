@@ -22,14 +22,6 @@ namespace UnityEngine
 
         public int GetInstanceID() => id;
 
-        internal Object ShallowCopy()
-        {
-            var copy = (Object)MemberwiseClone();
-            copy.id = ++nextId;
-            copy.destroyed = copy.pendingDestroy = copy.dying = false;
-            return copy;
-        }
-
         public static void Destroy(Object obj) => Lifecycle.RequestDestroy(obj);
 
         public static void DontDestroyOnLoad(Object o) { }

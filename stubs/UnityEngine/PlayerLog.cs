@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     internal static class PlayerLog
     {
-        static readonly object gate = new object();
         static StreamWriter writer;
         static string openPath;
 
@@ -17,36 +16,18 @@ namespace UnityEngine
 
         internal static void Write(string text)
         {
-            lock (gate)
+            var path = Path.Combine(Application.DataPath(), "Player.log");
+            if (writer == null || path != openPath)
             {
-                try
-                {
-                    var path = Path.Combine(Application.DataPath(), "Player.log");
-                    if (writer == null || path != openPath)
-                    {
-                        writer?.Dispose();
-                        Directory.CreateDirectory(Path.GetDirectoryName(path));
-                        var stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete);
-                        writer = new StreamWriter(stream);
-                        openPath = path;
-                    }
-                    writer.WriteLine(text);
-                }
-                catch (Exception)
-                {
-                    writer = null;
-                    openPath = null;
-                }
+                writer?.Dispose();
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                var stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite | FileShare.Delete);
+                writer = new StreamWriter(stream);
+                openPath = path;
             }
+            writer.WriteLine(text);
         }
 
-        internal static void Flush()
-        {
-            lock (gate)
-            {
-                try { writer?.Flush(); }
-                catch (Exception) { }
-            }
-        }
+        internal static void Flush() => writer?.Flush();
     }
 }

@@ -22,49 +22,37 @@ namespace UnityEngine
             if (type == typeof(Sprite)) return Placeholder(path, typeof(Sprite), () => new Sprite());
             if (type == typeof(AudioClip)) return Placeholder(path, typeof(AudioClip), () => new AudioClip());
             if (type == typeof(GameObject)) return LoadPrefab(path);
-            if (typeof(Component).IsAssignableFrom(type)) return LoadPrefab(path)?.GetComponent(type);
             return null;
         }
 
         static TextAsset LoadText(string path)
         {
-            var basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-            foreach (var ext in new[] { ".json", ".txt", ".bytes" })
-            {
-                var file = basePath + ext;
-                if (!File.Exists(file)) continue;
-                return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
-            }
-            return null;
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", path) + ".json";
+            if (!File.Exists(file)) return null;
+            return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
         }
 
         static Object Placeholder(string path, Type type, Func<Object> make)
         {
-            lock (placeholders)
+            var key = (type, path);
+            if (!placeholders.TryGetValue(key, out var o))
             {
-                var key = (type, path);
-                if (!placeholders.TryGetValue(key, out var o))
-                {
-                    o = make();
-                    o.name = path;
-                    placeholders[key] = o;
-                }
-                return o;
+                o = make();
+                o.name = path;
+                placeholders[key] = o;
             }
+            return o;
         }
 
         static GameObject LoadPrefab(string path)
         {
-            lock (prefabs)
-            {
-                if (prefabs.TryGetValue(path, out var cached) && !cached.destroyed) return cached;
-                int slash = path.LastIndexOf('/');
-                var type = FindComponentType(slash >= 0 ? path.Substring(slash + 1) : path);
-                if (type == null) return null;
-                var prefab = BlankBuilder.Build(type, type.Name);
-                prefabs[path] = prefab;
-                return prefab;
-            }
+            if (prefabs.TryGetValue(path, out var cached) && !cached.destroyed) return cached;
+            int slash = path.LastIndexOf('/');
+            var type = FindComponentType(slash >= 0 ? path.Substring(slash + 1) : path);
+            if (type == null) return null;
+            var prefab = BlankBuilder.Build(type, type.Name);
+            prefabs[path] = prefab;
+            return prefab;
         }
 
         static Type FindComponentType(string name)
@@ -89,7 +77,6 @@ namespace UnityEngine
         {
             try { return asm.GetTypes(); }
             catch (ReflectionTypeLoadException ex) { return ex.Types; }
-            catch (Exception) { return Type.EmptyTypes; }
         }
 
         static void LoadReferencedAssemblies()
@@ -98,11 +85,7 @@ namespace UnityEngine
             referencesLoaded = true;
             var entry = Assembly.GetEntryAssembly();
             if (entry == null) return;
-            foreach (var name in entry.GetReferencedAssemblies())
-            {
-                try { Assembly.Load(name); }
-                catch (Exception) { }
-            }
+            foreach (var name in entry.GetReferencedAssemblies()) Assembly.Load(name);
         }
     }
 }

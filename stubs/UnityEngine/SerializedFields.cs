@@ -18,16 +18,13 @@ namespace UnityEngine
         // Serialized instance fields of the game-defined part of a type (stops at engine and BCL classes).
         internal static FieldInfo[] Of(Type type)
         {
-            lock (cache)
-            {
-                if (cache.TryGetValue(type, out var found)) return found;
-                var list = new List<FieldInfo>();
-                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-                for (var t = type; t != null && !IsEngineType(t); t = t.BaseType)
-                    foreach (var f in t.GetFields(flags))
-                        if (IsSerialized(f)) list.Add(f);
-                return cache[type] = list.ToArray();
-            }
+            if (cache.TryGetValue(type, out var found)) return found;
+            var list = new List<FieldInfo>();
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (var t = type; t != null && !IsEngineType(t); t = t.BaseType)
+                foreach (var f in t.GetFields(flags))
+                    if (IsSerialized(f)) list.Add(f);
+            return cache[type] = list.ToArray();
         }
 
         static bool IsSerialized(FieldInfo f) =>

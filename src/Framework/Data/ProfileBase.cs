@@ -13,11 +13,6 @@ namespace CyreLor
         private readonly DataStrings strings = new DataStrings();
         private readonly DataLongs longs = new DataLongs();
 
-        /// <summary>
-        /// Set by every change of a collection, cleared when the profile is written.
-        /// </summary>
-        public bool Changed { get; set; }
-
         protected virtual List<DataCollection> GetCollections()
         {
             return new List<DataCollection> { resources, bools, strings, longs };
@@ -59,15 +54,11 @@ namespace CyreLor
         }
 
         /// <summary>
-        /// Marks the profile changed on every change of its collections, then tells the
-        /// subscribers of the profile and of the UI, each once, that every collection is loaded.
+        /// Tells the subscribers of the profile and of the UI, each once, that every collection is
+        /// loaded.
         /// </summary>
         protected virtual void Loaded()
         {
-            foreach (DataCollection collection in GetCollections())
-            {
-                collection.OnChangedCollection += () => Changed = true;
-            }
             List<ISubscriber> receivers = ExtensionsBase.Subscribers(StaticType.ProfileCommon);
             foreach (ISubscriber subscriber in ExtensionsBase.Subscribers(StaticType.UI))
             {

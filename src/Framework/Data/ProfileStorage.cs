@@ -22,10 +22,7 @@ namespace CyreLor
 
         public static void Write(ProfileBase profile)
         {
-            string temporary = Path + ".tmp";
-            File.WriteAllText(temporary, JsonConvert.SerializeObject(profile.Serialize(), Formatting.Indented));
-            File.Move(temporary, Path, true);
-            profile.Changed = false;
+            File.WriteAllText(Path, JsonConvert.SerializeObject(profile.Serialize(), Formatting.Indented));
         }
     }
 }

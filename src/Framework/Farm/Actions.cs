@@ -74,9 +74,6 @@ namespace CyreLor
 
     public class DataLootBoxes : DataCollection
     {
-        protected override ReferenceType ReferenceType => ReferenceType.LootBox;
-        protected override Data Create(Dictionary<string, object> dictionary) => new DataLootBox(dictionary);
-        protected override Data Create(IReference reference) => new DataLootBox(Items.Count.ToString(), reference);
     }
 
     public class DataLootBox : Data

@@ -54,9 +54,6 @@ namespace CyreLor
 
     public class DataPermanentBonuses : DataCollection
     {
-        protected override ReferenceType ReferenceType => ReferenceType.PermatentBonuses;
-        protected override Data Create(Dictionary<string, object> dictionary) => new DataPermanentBonus(dictionary);
-        protected override Data Create(IReference reference) => new DataPermanentBonus(Items.Count.ToString(), reference);
     }
 
     /// <summary>

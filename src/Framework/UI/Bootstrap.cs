@@ -11,18 +11,14 @@ namespace CyreLor.COMMON
     /// <summary>
     /// The start of the game, on the root of the scene: registers the services, loads the
     /// references and the profile while the loading screen shows the progress, then lets the
-    /// loading screen open the pages. It writes the profile after changes (at most every few
-    /// seconds) and when the application pauses or quits.
+    /// loading screen open the pages. Once loaded, it writes the profile when the application quits.
     /// </summary>
     public class Bootstrap : MonoBehaviour
     {
-        private const float SaveInterval = 3f;
-
         [SerializeField] private WindowLoadingScreen loadingScreen;
 
         private ProfileFarm profile;
         private Localization localization;
-        private float sinceSave;
         private bool loaded;
 
         private void Awake()
@@ -65,36 +61,12 @@ namespace CyreLor.COMMON
             loadingScreen.Loaded();
         }
 
-        private void Update()
-        {
-            sinceSave += Time.unscaledDeltaTime;
-            if (profile.Changed && sinceSave >= SaveInterval)
-            {
-                Save();
-            }
-        }
-
-        private void Save()
-        {
-            if (!loaded)
-            {
-                return;
-            }
-            sinceSave = 0;
-            ProfileStorage.Write(profile);
-        }
-
-        private void OnApplicationPause(bool paused)
-        {
-            if (paused)
-            {
-                Save();
-            }
-        }
-
         private void OnApplicationQuit()
         {
-            Save();
+            if (loaded)
+            {
+                ProfileStorage.Write(profile);
+            }
         }
     }
 }

@@ -1,10 +1,7 @@
-// Stand-in for UnityEngine.EventSystems' PointerEventData: which button a pointer event came from.
+// Stand-in for UnityEngine.EventSystems' PointerEventData: the data of a pointer event.
 namespace UnityEngine.EventSystems
 {
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left }
-
-        public InputButton button { get; set; } = InputButton.Left;
     }
 }
