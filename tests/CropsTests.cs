@@ -50,6 +50,7 @@ namespace FarmTests
             Tap(Offer(0) + "/button");
             Assert.Equal(600, Resource("resources.gold").Value);
             Assert.Equal("900", Text(Offer(0) + "/price"));
+            Assert.Single(Scene.Find("WindowCrops/unlockGO/unlockGOButton").GetComponentsInChildren<ItemPickPlant>());
             Assert.False(Scene.Find(Offer(0) + "/button").GetComponent<UnityEngine.UI.Button>().interactable);
         }
 

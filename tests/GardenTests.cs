@@ -30,6 +30,12 @@ namespace FarmTests
             Assert.Equal(1, SlotData(1).SeedsCount);
             Assert.Equal(gold - 60, Resource("resources.gold").Value);
             Assert.True(ReferenceType.PermatentBonuses.GetDatas<DataBonusesFarm>().ShopList.Count > shopBefore);
+
+            for (int i = 1; i < 4; i++)
+            {
+                ReferenceType.Plants.GetData<DataPlant>("plant.cabbage").UpgradeAt(i);
+            }
+            Assert.Equal("UI/Icons/Bg/image_bed_0", Scene.Find(Slot(1) + "/ground").GetComponent<UnityEngine.UI.Image>().sprite.name);
         }
 
         [Fact]

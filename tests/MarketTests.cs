@@ -32,6 +32,7 @@ namespace FarmTests
         public void AHarvestStartsANewSeasonWithSeeds()
         {
             PlantSlots(6);
+            Assert.True(Farm.FirstSeason);
             ReferenceType.PermatentBonuses.GetData<DataBonusFarm>("pBonus.automation.0").Grade = 1;
             double season = Resource("resources.gold.season").Value;
             Tap("WindowBotLeft/btnMarket");
@@ -56,6 +57,7 @@ namespace FarmTests
             Assert.All(Enumerable.Range(0, 9), i => Assert.False(SlotData(i).IsFilled));
             Assert.Equal(0, ReferenceType.PermatentBonuses.GetData<DataBonusFarm>("pBonus.automation.0").Grade);
             Assert.Equal(1, Farm.HarvestedTimes);
+            Assert.False(Farm.FirstSeason);
 
             Scene.Run(3.5f);
             Assert.Equal((3 * Resource("resources.seeds").Value).ToFormatNumberFarm(3) + "%", Text("WindowNewSeasonBonus/val"));

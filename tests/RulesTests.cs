@@ -83,6 +83,16 @@ namespace FarmTests
         }
 
         [Fact]
+        public void TheSeedsProfitsTiersFollowTheStoredGrade()
+        {
+            DataBonusFarm bonus = ReferenceType.PermatentBonuses.GetData<DataBonusFarm>("pBonus.seeds.profits");
+            bonus.Grade = 7;
+            bonus.Send();
+            Assert.Equal(1e10, bonus.CurrentGrade.Price.Amount);
+            Assert.Equal(1e11, bonus.NextGrade.Price.Amount);
+        }
+
+        [Fact]
         public void LootBoxesPriceTripleAndOpenAPlantOfTheDrawnRarity()
         {
             DataLootBoxesFarm boxes = ReferenceType.LootBox.GetDatas<DataLootBoxesFarm>();

@@ -53,6 +53,10 @@ namespace FarmTests
             Assert.Equal(5000, Resource("resources.gold").Value);
             Assert.Equal("50K", Text("WindowSilo/price"));
             Assert.False(Scene.Find("WindowSilo/btnUpgrade").GetComponent<UnityEngine.UI.Button>().interactable);
+
+            RestartWithSave(save => ((Dictionary<string, object>)save["silos"])["level"] = 3L);
+            Tap("WindowBackground/btnSilo");
+            Assert.Equal("Needs level 6", Text("WindowSilo/status"));
         }
     }
 }

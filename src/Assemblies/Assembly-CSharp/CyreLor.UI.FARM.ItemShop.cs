@@ -131,6 +131,10 @@ namespace CyreLor.UI.FARM
 
         public void DestroySelf()
         {
+            if (data != null && !data.IsPurchase)
+            {
+                data.Resource.OnChangedItem -= UpdateButton;
+            }
             Object.Destroy(base.gameObject);
         }
 
@@ -149,6 +153,11 @@ namespace CyreLor.UI.FARM
             // Page and data are both read from parameter slot 0; which one is actually found
             // depends on how Get resolves by type.
             page = parameters.Get<Page>(0);
+            // The card stops following the resource of the offer it showed before.
+            if (data != null && !data.IsPurchase)
+            {
+                data.Resource.OnChangedItem -= UpdateButton;
+            }
             data = parameters.Get<IShopItemData>(0);
             InitShopItem();
         }

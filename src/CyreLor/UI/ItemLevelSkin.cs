@@ -12,10 +12,10 @@ namespace CyreLor.UI {
         [SerializeField] RectTransform lockedBG = null;
         [SerializeField] RectTransform usedSkinCheckIcon = null;
         /// <summary>
-        /// Color takes 0..1 components, so alpha values above 1 are used as fully opaque.
+        /// Color takes 0..1 components, so the alphas are given out of 255.
         /// </summary>
-        [SerializeField] Color lockShoreColor = new Color(0, 0, 0, 225f);
-        [SerializeField] Color unlockShoreColor = new Color(0, 0, 0, 108f);
+        [SerializeField] Color lockShoreColor = new Color(0, 0, 0, 225f / 255f);
+        [SerializeField] Color unlockShoreColor = new Color(0, 0, 0, 108f / 255f);
         [SerializeField] Toggle skinToggle = null;
 
         private DataUnitHero dataHero;

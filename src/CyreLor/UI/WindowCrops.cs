@@ -34,6 +34,7 @@ namespace CyreLor.UI
         private List<IUIItemRect> items = new List<IUIItemRect>();
         private List<IUIItemRect> levelItems = new List<IUIItemRect>();
         private List<Data> dataItems = new List<Data>();
+        private IUIItemRect unlockItem;
 
         /// <summary>
         /// Cached lazily on first use.
@@ -285,14 +286,15 @@ namespace CyreLor.UI
 
             switch (message)
             {
-                // Shows the unlock overlay with the plant just opened; the overlay button hides it
-                // again.
+                // Shows the unlock overlay with the plant just opened, in place of the one before;
+                // the overlay button hides it again.
                 case Message.OpenBox:
                     {
                         unlockGO.gameObject.SetActive(true);
 
                         DataPlant plant = parameters.Get<DataPlant>(0);
-                        IUIItemRect item = UIItemType.ItemPickPlant.Create(unlockGOButton.transform, plant, Page.Crops, true) as IUIItemRect;
+                        unlockItem?.DestroySelf();
+                        unlockItem = UIItemType.ItemPickPlant.Create(unlockGOButton.transform, plant, Page.Crops, true) as IUIItemRect;
                     }
                     break;
             }

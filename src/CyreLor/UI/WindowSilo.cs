@@ -85,7 +85,7 @@ namespace CyreLor.UI {
                 // price being affordable; at silo level 3 rank 6 is needed.
                 btnUpgrade.interactable = Farm.Rank.Current.Level > silos.CurrentLevel + 2 && silos.NextSilo.Reference.Price.Check(Payer, 1);
                 if(Farm.Rank.Current.Level <= silos.CurrentLevel + 2)
-                    status.SetText(string.Format(Translate("silo_levelRequirement"), Farm.Rank.Current.Level + 1));
+                    status.SetText(string.Format(Translate("silo_levelRequirement"), silos.CurrentLevel + 3));
                 else
                     status.SetText(Translate("silo_readyToUpgrade"));
                 price.SetText(silos.NextSilo.Reference.Price.GetAmount(Payer, 1).ToFormatNumberFarm());

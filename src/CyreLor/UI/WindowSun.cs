@@ -18,6 +18,7 @@ namespace CyreLor.UI {
         #region PRIVATE VARIABLES        
         private DataTimeBonus bonusSun;
         private bool bonusActiveSun;
+        private Coroutine scaleCoroutine;
         #endregion
 
         #region OVERRIDE METHODS
@@ -42,11 +43,15 @@ namespace CyreLor.UI {
 
         private void UpdateSunBonus() {
             if(bonusSun.Left > 0) {
+                // A change while the sun is already in force starts nothing again.
+                if(bonusActiveSun)
+                    return;
                 bonusActiveSun = true;
                 Sounds.Play(soundActivated);
-                // A new coroutine starts each time the bonus reports time left; none are stopped
-                // here.
-                StartCoroutine(ScaleCoroutine());
+                // One coroutine, started with the first sun, flips the icon while a sun is in
+                // force and rests it between suns.
+                if(scaleCoroutine == null)
+                    scaleCoroutine = StartCoroutine(ScaleCoroutine());
                 // Global DOTween scale affects every tween in the game, not only this window.
                 DOTween.GlobalTimeScale(3f);
             } else {

@@ -292,13 +292,15 @@ namespace CyreLor.FARM
             data = ExtensionsBase.GetData<DataBonusFarm>(CyreLor.ReferenceType.PermatentBonuses, $"pBonus.seeds.profits");
 
             // lastLevel counts only the tiers actually emitted, so stored grade numbers stay
-            // contiguous while i skips values.
+            // contiguous while i skips values; the loop starts at the i of the stored grade, one
+            // more for each skipped value below it (grade 6 is i = 7, grade 10 is i = 12).
             long lastLevel = data.Grade - 1;
+            int first = (int)data.Grade + ((int)data.Grade - 2) / 4;
             baseDict = GetBaseDict();
 
             grades = new List<IReference>();
 
-            for (int i = (int)data.Grade; i < data.Grade + Reference.ShopItemsCount + 1; i++)
+            for (int i = first; i < first + Reference.ShopItemsCount + 1; i++)
             {
                 // j is the step within a group of five. Every i after 1 with j == 0 (6, 11, …) is
                 // skipped, so each later tier has four steps.

@@ -341,7 +341,8 @@ namespace CyreLor.FARM
             harvestedTimes = fullData.Extract<long>("harvested");
             totalSwipes = fullData.Extract<long>("totalSwipes");
             harvestModeEnabled = fullData.Extract<bool>("harvestMode");
-            firstSeason = fullData.Extract<bool>("firstSeason");
+            // A new profile has no such key yet and starts in its first season.
+            firstSeason = fullData.Extract<bool?>("firstSeason") ?? true;
             nonIdleTimeStamp = fullData.Extract<double>("nonIdleTimeStamp");
 
             // Runs during loading, so the count is set without side effects.
@@ -428,6 +429,7 @@ namespace CyreLor.FARM
         public void NextSeason()
         {
             harvestModeEnabled = false;
+            firstSeason = false;
             harvestedTimes++;
 
             AddSeeds(GoldSeason.Value * ExtensionsBase.GetDatas<DataBonusesFarm>(CyreLor.ReferenceType.PermatentBonuses).Reference.SeedsIncomeCoefficient);

@@ -224,7 +224,7 @@ namespace CyreLor.UI.FARM
                 int unlocked = 0;
                 for (int i = 0; i < dataPlant.PartsCount; i++)
                 {
-                    if ((dataPlant.UnlockState & (1 << i)) != 0)
+                    if ((dataPlant.UnlockState & (1L << i)) != 0)
                     {
                         unlocked++;
                     }
@@ -298,7 +298,7 @@ namespace CyreLor.UI.FARM
 
                         // Unlocked cells take the next level's colour, locked ones the current
                         // level's, so plantLevelsColors needs an entry for Level + 1.
-                        int colorIndex = (dataPlant.UnlockState & (1 << i)) == 0 ? dataPlant.Level : dataPlant.Level + 1;
+                        int colorIndex = (dataPlant.UnlockState & (1L << i)) == 0 ? dataPlant.Level : dataPlant.Level + 1;
                         // A completed plant hides the grid cells.
                         part.GetComponent<Image>().color = dataPlants.Reference.plantLevelsColors[colorIndex].SetAlpha(dataPlant.Completed ? 0 : 1);
                     }

@@ -69,6 +69,7 @@ namespace CyreLor.UI.FARM
 		{
 			base.AfterShow(parameters);
 
+			actuateVal = true;
 			val.SetText(Farm.CurrentTotalReadyIncome.ToFormatNumberFarm(digits: 3));
 			UpdateUI();
 		}

@@ -254,7 +254,7 @@ namespace CyreLor.UI.FARM
                 // Runs the burst and then the flight one after the other for this icon.
                 DOTween.CreateSequence(new List<string> { up, cp }, 1);
             }
-            // Removes anything left under the gold parent after 5 s, apart from the template icon.
+            // Removes the silo's icons left under the gold parent after 5 s.
             StartCoroutine(ClearSiloAnimation());
         }
 
@@ -268,7 +268,7 @@ namespace CyreLor.UI.FARM
             for (int i = 0; i < goldAnimationParent.childCount; i++)
             {
                 Transform c = goldAnimationParent.GetChild(i);
-                if (c != goldIcon.transform)
+                if (c != goldIcon.transform && c.name.StartsWith("Silo_"))
                 {
                     Destroy(c.gameObject);
                 }

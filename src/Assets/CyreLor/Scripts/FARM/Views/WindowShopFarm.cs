@@ -187,12 +187,12 @@ namespace CyreLor.UI.FARM
                 }
             }
 
-            // Surplus views are destroyed when the list shrinks, but they stay in the cached
-            // group.
+            // Surplus views are destroyed when the list shrinks, and leave the cached group.
             for (int i = u; i < group.Count; i++)
             {
                 group[i].DestroySelf();
             }
+            group.RemoveRange(u, group.Count - u);
         }
     }
 }

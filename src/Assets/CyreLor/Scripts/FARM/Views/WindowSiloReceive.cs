@@ -19,7 +19,8 @@ namespace CyreLor.UI.FARM
                 return;
             }
             base.Init();
-            // Only the action button is wired here; btnClose gets no listener.
+            // Closing leaves the silo offered: a tap on it shows this window again.
+            btnClose.onClick.AddListener(() => ExtensionsBase.Reaction(StaticType.UI, Message.RequestPage, Page.Base));
             btnAction.onClick.AddListener(Action);
         }
         override protected void AfterShow(params object[] parameters)

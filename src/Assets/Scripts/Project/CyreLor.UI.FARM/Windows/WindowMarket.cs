@@ -135,6 +135,8 @@ namespace CyreLor.UI.FARM
                     imagesRectUnlocked.gameObject.SetActive(false);
                     text1.SetText("market_requirement".Translate());
                     text2.gameObject.SetActive(true);
+                    text3.gameObject.SetActive(false);
+                    value3.gameObject.SetActive(false);
                     buttonText.SetText("market_understood".Translate());
                 }
                 else

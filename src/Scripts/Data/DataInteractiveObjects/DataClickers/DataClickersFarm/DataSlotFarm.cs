@@ -317,12 +317,17 @@ namespace CyreLor.FARM
 
         /// <summary>
         /// The plant id must be set before AddSeeds, because the price and the income both depend
-        /// on it, and if paying fails the slot still shows as planted with zero seeds.
+        /// on it; if paying fails the slot stays empty.
         /// </summary>
         public void SetPlant(string plantId, IPayer payer)
         {
             PlantId = plantId;
             AddSeeds(1, payer);
+            if (seedsCount == 0)
+            {
+                PlantId = null;
+                return;
+            }
             State = SlotState.Normal;
 
             SaveCollectedTS();
@@ -608,6 +613,9 @@ namespace CyreLor.FARM
             profitsModSeedsCount = 1;
             incomeReady = 0;
             additionalProfits = 0;
+            incomeProgressTime = 0;
+            incomeProgressPercent = 0;
+            notAutomatedIntervalCompleted = false;
             State = SlotState.Disabled;
             plantCountLastIntervalModConsidered = -1;
             plantCountLastProfitModConsidered = -1;

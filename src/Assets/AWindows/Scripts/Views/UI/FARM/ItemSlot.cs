@@ -153,6 +153,9 @@ namespace CyreLor.UI.FARM
 
 
         void OnPlantAdded() {
+            // A slot empty at Initialize follows the level of the plant it gets, once per plant.
+            DataPlant.OnLevelUp -= ToggleGroundSprite;
+            DataPlant.OnLevelUp += ToggleGroundSprite;
             ToggleGroundSprite();
             Sounds.Play(soundFirstPlant);
             PlantImages();
@@ -567,6 +570,8 @@ namespace CyreLor.UI.FARM
                     break;
                 case PlantCountMode.PCM_Max:
                     var mods = new List<int>();
+                    // Past every threshold, Max buys as many as gold allows.
+                    pcmValue = DataSlot.Reference.Price.GetMaximumCount(Payer);
                     // Interval thresholds are scanned before profit thresholds, and the first one
                     // above the current count wins, so the order of the lists matters.
                     mods.AddRange(ExtensionsBase.GetRefs<ReferencePlants>(ReferenceType.Plants).plantCountIntervalsMods);
@@ -594,6 +599,7 @@ namespace CyreLor.UI.FARM
         }
 
         void OnClear() {
+            DOTween.Kill(coinAnimationID);
             coin.gameObject.SetActive(false);
             incomeLabel.SetText("");
 
@@ -604,6 +610,18 @@ namespace CyreLor.UI.FARM
 
         public void DestroySelf() {
             ExtensionsBase.RemoveSubscriber(StaticType.UI, this);
+            DataSlot.OnStateChange -= ToggleVisualState;
+            DataSlot.OnPlantAdded -= OnPlantAdded;
+            DataSlot.OnSeedsAdded -= OnSeedsAdded;
+            DataSlot.OnIncomeIncreased -= OnIncomeIncreased;
+            DataSlot.OnLocalIntervalModChanged -= Shake;
+            DataSlot.OnLocalProfitsModChanged -= Shake;
+            DataSlot.OnClear -= OnClear;
+            Gold.OnChangedItem -= OnGoldChanged;
+            if (DataPlant != null) {
+                DataPlant.OnLevelUp -= ToggleGroundSprite;
+            }
+            DOTween.Kill(coinAnimationID);
             Destroy(gameObject);
         }
 
