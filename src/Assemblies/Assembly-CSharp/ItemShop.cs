@@ -135,7 +135,7 @@ namespace CyreLor.UI.FARM
             {
                 data.Resource.OnChangedItem -= UpdateButton;
             }
-            Object.Destroy(base.gameObject);
+            Object.Destroy(gameObject);
         }
 
         /// <summary>
@@ -174,16 +174,16 @@ namespace CyreLor.UI.FARM
             {
                 icon.sprite = sprite;
             }
-            // flag keeps the button's interactable state tied to EnoughMoney; flag2 writes the
-            // currency price. The free loot box clears both, because it is always clickable and
+            // checkMoney keeps the button's interactable state tied to EnoughMoney; showPrice writes
+            // the currency price. The free loot box clears both, because it is always clickable and
             // shows "free" instead of a price.
-            bool flag = true;
-            bool flag2 = true;
+            bool checkMoney = true;
+            bool showPrice = true;
             // Header is shown for gem-priced offers, and on the Crops page for every action except
             // the single loot box; a header card gets a smaller 280x280 icon.
-            bool flag3 = data.Price.ResourceId == "resources.gems" || (page == Page.Crops && data.Action.ReferenceId != "actions.lootBox.single");
-            header.gameObject.SetActive(flag3);
-            if (flag3)
+            bool showHeader = data.Price.ResourceId == "resources.gems" || (page == Page.Crops && data.Action.ReferenceId != "actions.lootBox.single");
+            header.gameObject.SetActive(showHeader);
+            if (showHeader)
             {
                 icon.rectTransform.sizeDelta = new Vector2(280f, 280f);
                 shadowIcon.rectTransform.sizeDelta = new Vector2(280f, 280f);
@@ -214,18 +214,18 @@ namespace CyreLor.UI.FARM
             title.SetText(data.Name.Replace("name", "title").Translate());
             if (data.IsBonus)
             {
-                automationIcon.gameObject.SetActive(value: false);
+                automationIcon.gameObject.SetActive(false);
                 // A bonus can only be bought at the grade right after the one already owned;
                 // otherwise the button is hidden and the blocker text shown. Example: Bonus.Grade
                 // 2 is buyable only when Grade.Level is 3.
-                bool flag4 = data.Grade.Level == data.Bonus.Grade + 1;
-                button.gameObject.SetActive(flag4);
-                textBloxker.gameObject.SetActive(!flag4);
+                bool buyable = data.Grade.Level == data.Bonus.Grade + 1;
+                button.gameObject.SetActive(buyable);
+                textBloxker.gameObject.SetActive(!buyable);
                 if (data.Bonus.ReferenceId.Contains("pBonus.automation."))
                 {
-                    automationIcon.gameObject.SetActive(value: true);
+                    automationIcon.gameObject.SetActive(true);
                     shadowIcon.sprite = ResourcesLoader.Load<Sprite>(data.Icon.Replace("icon", "shadow"));
-                    shadowIcon.gameObject.SetActive(value: true);
+                    shadowIcon.gameObject.SetActive(true);
                 }
                 if (data.Bonus.Reference.SlotAttachment)
                 {
@@ -271,29 +271,28 @@ namespace CyreLor.UI.FARM
                 {
                     case "actions.lootBox.common":
                         textBoxesCount.SetText(data.Action.Reference.Reward.Amount.ToString());
-                        iconBoxesCount.gameObject.SetActive(value: true);
+                        iconBoxesCount.gameObject.SetActive(true);
                         break;
                     case "actions.lootBox.free":
                         // The free box shows how many boxes the player owns instead of a fixed
                         // reward amount.
                         textBoxesCount.SetText(ExtensionsBase.GetDatas<DataLootBoxesFarm>(ReferenceType.LootBox).Owned.ToString());
-                        iconBoxesCount.gameObject.SetActive(value: true);
+                        iconBoxesCount.gameObject.SetActive(true);
                         button.interactable = true;
                         price.SetText("stuff_free".Translate());
                         price.rectTransform.anchoredPosition = new Vector2(0f, 5f);
-                        iconPrice.gameObject.SetActive(value: false);
-                        flag = false;
-                        flag2 = false;
+                        iconPrice.gameObject.SetActive(false);
+                        checkMoney = false;
+                        showPrice = false;
                         break;
                     default:
-                        iconBoxesCount.gameObject.SetActive(value: false);
+                        iconBoxesCount.gameObject.SetActive(false);
                         break;
                 }
                 text.SetText(data.Name.Replace("name", "text").Translate());
             }
             else if (data.IsTimeWarp)
             {
-                _ = data.TimeWarp.ReferenceId;
                 // The time-warp reward is assumed to be a ReferenceRewardEarning; any other reward
                 // type throws on this cast.
                 text.SetText(string.Format(data.Name.Replace("name", "text").Translate(), ((ReferenceRewardEarning)data.TimeWarp.Reference.Reward).Seconds.GetTimeString(1, false, false, false, false, false, true)));
@@ -305,38 +304,36 @@ namespace CyreLor.UI.FARM
                 // Purchases show no currency icon, so the price is moved to x 0 while keeping its
                 // y position.
                 price.rectTransform.anchoredPosition = new Vector2(0f, price.rectTransform.anchoredPosition.y);
-                iconPrice.gameObject.SetActive(value: false);
+                iconPrice.gameObject.SetActive(false);
                 button.interactable = true;
                 background.color = GetColor(data.Price.ResourceId);
                 frame.color = GetColor(data.Price.ResourceId, frame: true);
-                header.color = GetColor(data.Price.ResourceId, false, header: true);
-                flag2 = false;
+                header.color = GetColor(data.Price.ResourceId, header: true);
+                showPrice = false;
                 // Purchases skip the money check and the resource subscription; colours are set
                 // above because of this early return.
                 return;
             }
-            if (flag2)
+            if (showPrice)
             {
                 price.SetText(data.Price.GetAmount(Payer).ToFormatNumberFarm());
                 iconPrice.sprite = ResourcesLoader.Load<Sprite>(data.Price.Icon);
             }
             if (!data.IsPurchase)
             {
-                if (flag)
+                if (checkMoney)
                 {
                     button.interactable = data.EnoughMoney;
                 }
-                DataResource resource = data.Resource;
                 // Removing before adding keeps exactly one UpdateButton subscription even when the
                 // card is initialized more than once. Removal works because delegates to the same
                 // method on the same instance compare equal.
-                resource.OnChangedItem = (Action)Delegate.Remove(resource.OnChangedItem, new Action(UpdateButton));
-                DataResource resource2 = data.Resource;
-                resource2.OnChangedItem = (Action)Delegate.Combine(resource2.OnChangedItem, new Action(UpdateButton));
+                data.Resource.OnChangedItem -= UpdateButton;
+                data.Resource.OnChangedItem += UpdateButton;
             }
             background.color = GetColor(data.Price.ResourceId);
             frame.color = GetColor(data.Price.ResourceId, frame: true);
-            header.color = GetColor(data.Price.ResourceId, false, header: true);
+            header.color = GetColor(data.Price.ResourceId, header: true);
         }
 
         private void UpdateButton()

@@ -32,7 +32,7 @@ namespace CyreLor.UI.FARM
 
         public void DestroySelf()
         {
-            UnityEngine.Object.Destroy(base.gameObject);
+            UnityEngine.Object.Destroy(gameObject);
         }
 
         /// <summary>
@@ -42,7 +42,6 @@ namespace CyreLor.UI.FARM
         {
             DataSilos datas = ExtensionsBase.GetDatas<DataSilos>(ReferenceType.Silos);
             int index = parameters.Int();
-            parameters.Get<DataSilo>(0);
             // Only levels up to and including the current grade are tinted white and get a fully
             // opaque checker; higher levels keep their prefab colours.
             if (datas.CurrentGrade >= index)
@@ -53,7 +52,7 @@ namespace CyreLor.UI.FARM
             // Icon files are numbered from 1, so index 0 loads "<path>_1".
             icon.sprite = ResourcesLoader.Load<Sprite>(datas.Reference.SiloIconsPath + "_" + (index + 1));
             // The scale grows by 0.04 per level: index 0 is 0.6 and index 10 is 1.0.
-            base.transform.localScale = new Vector3(0.6f + (float)index / 25f, 0.6f + (float)index / 25f, 1f);
+            transform.localScale = new Vector3(0.6f + index / 25f, 0.6f + index / 25f, 1f);
         }
 
         public void Move(int index)
