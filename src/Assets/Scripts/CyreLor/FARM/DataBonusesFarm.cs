@@ -183,8 +183,8 @@ namespace CyreLor.FARM
 
             grades = new List<IReference>();
             // Seeds always has exactly four tiers, whatever the current grade.
-            int slotCount = 4;
-            for (int i = 0; i < slotCount; i++)
+            int tierCount = 4;
+            for (int i = 0; i < tierCount; i++)
             {
                 ReferencePriceResource price = new ReferencePriceResource()
                 {

@@ -101,10 +101,10 @@ namespace CyreLor.UI.FARM
         protected override void AfterShow(params object[] parameters)
         {
             base.AfterShow(parameters);
-            DataResource seeds = ExtensionsBase.GetData<DataResource>(ReferenceType.Resources, "resources.gold.season");
-            // Earnings are floored after scaling, e.g. 1234 seeds at coefficient 1.5 give 1851,
-            // not 1851.0.
-            double value = Math.Floor(seeds.Value * ExtensionsBase.GetDatas<CyreLor.FARM.DataBonusesFarm>(ReferenceType.PermatentBonuses).Reference.SeedsIncomeCoefficient);
+            DataResource goldSeason = ExtensionsBase.GetData<DataResource>(ReferenceType.Resources, "resources.gold.season");
+            // Earnings are floored after scaling, e.g. 1234 season gold at coefficient 1.5 gives
+            // 1851, not 1851.0.
+            double value = Math.Floor(goldSeason.Value * ExtensionsBase.GetDatas<CyreLor.FARM.DataBonusesFarm>(ReferenceType.PermatentBonuses).Reference.SeedsIncomeCoefficient);
 
             if (nextSeason)
             {
