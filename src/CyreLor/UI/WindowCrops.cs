@@ -126,7 +126,7 @@ namespace CyreLor.UI
 
             for (int i = 0; i < dataItems.Count; i++)
             {
-                counts[(int)((DataPlant)dataItems[i]).Reference.Rarity] += 1;
+                counts[((DataPlant)dataItems[i]).Reference.Rarity] += 1;
             }
 
             // Each rarity takes ceil(count / 3) columns of three rows, turned into a running

@@ -96,7 +96,7 @@ namespace CyreLor.UI {
                 var level = (DataSilo)silos.Items[i];
                 if (level.Reference.LevelUp) {
                     levelUpIndex++;
-                    ((IUIItem)items[levelUpIndex]).Initialize(level, levelUpIndex);
+                    items[levelUpIndex].Initialize(level, levelUpIndex);
                 }
             }
         }

@@ -350,8 +350,7 @@ namespace CyreLor.FARM
 
             UpdatePurchaseWithPriority();
             UpdateGemsPurchaseWithPriority();
-            DataPurchases dataPurchases = Purchases;
-            dataPurchases.OnChangedCollection += UpdatePurchaseWithPriority;
+            Purchases.OnChangedCollection += UpdatePurchaseWithPriority;
 
             ExtensionsBase.AddSubscriber(CyreLor.StaticType.RankSystem, this);
 

@@ -36,7 +36,7 @@ namespace CyreLor.UI.FARM
 			if (!Application.isPlaying) return;
 			base.Init();
 
-			btnClose.onClick.AddListener(() => Reaction(StaticType.UI, Message.RequestPage, (object)Page.Base));
+			btnClose.onClick.AddListener(() => Reaction(StaticType.UI, Message.RequestPage, Page.Base));
 			btnAction.onClick.AddListener(Action);
 
 			bonus = GetData<DataTimeBonus>(ReferenceType.TimeBonuses, "timeBonuses.rain");

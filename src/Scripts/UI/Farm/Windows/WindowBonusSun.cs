@@ -23,7 +23,7 @@ namespace CyreLor.UI.FARM
 			if (!Application.isPlaying) return;
 			base.Init();
 
-			btnClose.onClick.AddListener(() => Reaction(StaticType.UI, Message.RequestPage, (object)Page.Base));
+			btnClose.onClick.AddListener(() => Reaction(StaticType.UI, Message.RequestPage, Page.Base));
 			btnAction.onClick.AddListener(Action);
 
 			period.SetText(String.Format(ExtensionMethods.Translate("bonusSun_period"), ((int)GetRef<ReferenceTimeBonus>(ReferenceType.TimeBonuses, "timeBonuses.sun").Settings[SettingName.Duration].current).GetDigitTimeString(4, false, true)));

@@ -67,8 +67,8 @@ namespace CyreLor.UI.FARM
 
             // The page argument counts back from 4, so an argument of 4 selects toggle 0 and an
             // argument of 0 selects toggle 4.
-            int group = currentTab = 4 - parameters.Int();
-            toggles[group].isOn = true;
+            currentTab = 4 - parameters.Int();
+            toggles[currentTab].isOn = true;
             UpdateUI();
         }
 

@@ -209,7 +209,7 @@ namespace CyreLor.UI.FARM
             var mods = DataSlot.GetClosestModCount();
             // Fraction of the way between the surrounding mod thresholds. With thresholds 25 and
             // 50 and 30 seeds this gives 5/25 = 0.2. Equal thresholds would divide by zero.
-            bar.fillAmount = (float)(DataSlot.SeedsCount - mods.Key) / (float)(mods.Value - mods.Key);
+            bar.fillAmount = (float)(DataSlot.SeedsCount - mods.Key) / (mods.Value - mods.Key);
 
             PlantImages();
         }
@@ -241,7 +241,7 @@ namespace CyreLor.UI.FARM
 
         void OnSeedsAdded() {
             var mods = DataSlot.GetClosestModCount();
-            bar.fillAmount = (float)(DataSlot.SeedsCount - mods.Key) / (float)(mods.Value - mods.Key);
+            bar.fillAmount = (float)(DataSlot.SeedsCount - mods.Key) / (mods.Value - mods.Key);
         }
 
         void PlantImages() {
@@ -272,12 +272,12 @@ namespace CyreLor.UI.FARM
             img.transform.SetAsLastSibling();
             img.gameObject.SetActive(true);
             // Random direction, 60 to 180 degrees of spin, over 0.8 s.
-            string t = DOTween.DORotate(last, new Vector3(0f, 0f, (float)((ExtensionMethods._50x50() ? -1 : 1) * (60 + ExtensionMethods.GetRnd(120)))), 0.8f, RotateMode.Fast);
+            string t = DOTween.DORotate(last, new Vector3(0f, 0f, (ExtensionMethods._50x50() ? -1 : 1) * (60 + ExtensionMethods.GetRnd(120))), 0.8f, RotateMode.Fast);
             DOTween.SetEase(t, Ease.Linear);
             // During the bonus sun every tween of this animation runs at a third of the speed, so
             // all five share the same time scale.
             DOTween.SetTimeScale(t, Farm.IsBonusSunActive ? 0.33f : 1);
-            var pos = (ExtensionMethods._50x50() ? -1 : 1) * ((ExtensionMethods._50x50() ? (int)100 : 0) + ExtensionMethods.GetRnd(200));
+            var pos = (ExtensionMethods._50x50() ? -1 : 1) * ((ExtensionMethods._50x50() ? 100 : 0) + ExtensionMethods.GetRnd(200));
             t = DOTween.DOLocalMoveX(last, pos, 0.8f);
             DOTween.SetEase(t, Ease.Linear);
             DOTween.SetTimeScale(t, Farm.IsBonusSunActive ? 0.33f : 1);
