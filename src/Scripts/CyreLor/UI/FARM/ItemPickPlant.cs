@@ -178,7 +178,7 @@ namespace CyreLor.UI.FARM
             int unlocked = 0;
             for (int i = 0; i < dataPlant.PartsCount; i++)
             {
-                if ((dataPlant.UnlockState & (1 << i)) != 0)
+                if ((dataPlant.UnlockState & (1L << i)) != 0)
                 {
                     unlocked++;
                 }
